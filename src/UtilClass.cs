@@ -426,7 +426,7 @@ public static class UtilClass
         /// <param name="localPosition"></param>
         /// <param name="localRotation"></param>
         /// <returns></returns>
-        public static GameObject InstantiateAsChild(GameObject prefab, Transform parent,
+        public static GameObject InstantiateAsChild(this GameObject prefab, Transform parent,
             Vector3 localPosition = new Vector3(), Quaternion localRotation = new Quaternion(), bool oneScale = false)
         {
             GameObject go = MonoBehaviour.Instantiate(prefab) as GameObject;
