@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SA.Android.Vending.Billing;
 using SA.Foundation.Templates;
-using Utility;
 using SA.CrossPlatform.InApp;
 using SA.FirebaseWrapper.Analytics;
 using SA.FirebaseWrapper;

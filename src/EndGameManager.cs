@@ -296,12 +296,12 @@ public class EndGameManager : MonoBehaviour
 		if (cloudScriptCalls > 0)
 		{
 			BtnNextActive(active: false);
-			LoadingManager.Set(set: true);
+			LoadingManager.Set(true);
 			while (cloudScriptCalls > 0)
 			{
 				yield return null;
 			}
-			LoadingManager.Set(set: false);
+			LoadingManager.Set(false);
 			actionQueue.Dequeue()();
 		}
 	}
@@ -622,7 +622,7 @@ public class EndGameManager : MonoBehaviour
 			RevisionSelection = CloudScriptRevisionOption.Latest
 		}, delegate(ExecuteCloudScriptResult result)
 		{
-			result.LogResult("[END GAME MANAGER]");
+			result.LogResultLogs("[END GAME MANAGER]");
 			JsonArray jsonArray = JsonWrapper.DeserializeObject<JsonArray>(result.FunctionResult.ToString());
 			JsonObject jsonObject = jsonArray[0] as JsonObject;
 			rewCur = 0;

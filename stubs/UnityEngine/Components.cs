@@ -290,6 +290,7 @@ namespace UnityEngine
 	public struct JointMotor2D { public float motorSpeed, maxMotorTorque; }
 	public struct JointSuspension2D { public float dampingRatio, frequency, angle; }
 	public struct JointAngleLimits2D { public float min, max; }
+	[RequireComponent(typeof(Rigidbody2D))]
 	public class Joint2D : Behaviour
 	{
 		public Rigidbody2D connectedBody;
@@ -405,6 +406,7 @@ namespace UnityEngine
 	public struct JointSpring { public float spring, damper, targetPosition; }
 	public struct JointDrive { public float positionSpring, positionDamper, maximumForce; }
 
+	[RequireComponent(typeof(Rigidbody))]
 	public class Joint : Component
 	{
 		public Rigidbody connectedBody;

@@ -1,0 +1,96 @@
+// Stand-in for the Google Mobile Ads SDK for Unity (GoogleMobileAds.Api): ads load at once (on a later frame) and
+// show at once; a rewarded video reports its reward, then closes. Nothing reaches the network.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+	public enum Gender { Unknown, Male, Female }
+
+	public static class MobileAds
+	{
+		public static void Initialize(string appId) => Debug.Log("[ADS] Initialized");
+	}
+
+	public class AdRequest
+	{
+		public List<string> Keywords { get; } = new List<string>();
+		public Gender? Gender { get; private set; }
+		public DateTime? Birthday { get; private set; }
+		public bool? TagForChildDirectedTreatment { get; private set; }
+
+		public class Builder
+		{
+			readonly AdRequest m_Request = new AdRequest();
+			public Builder AddKeyword(string keyword) { m_Request.Keywords.Add(keyword); return this; }
+			public Builder SetGender(Gender gender) { m_Request.Gender = gender; return this; }
+			public Builder SetBirthday(DateTime birthday) { m_Request.Birthday = birthday; return this; }
+			public Builder TagForChildDirectedTreatment(bool tag) { m_Request.TagForChildDirectedTreatment = tag; return this; }
+			public AdRequest Build() => m_Request;
+		}
+	}
+
+	public class Reward : EventArgs
+	{
+		public string Type { get; set; }
+		public double Amount { get; set; }
+	}
+
+	public class AdFailedToLoadEventArgs : EventArgs
+	{
+		public string Message { get; set; }
+	}
+
+	public class RewardBasedVideoAd
+	{
+		public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+		bool m_Loaded;
+
+		public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdStarted, OnAdClosed, OnAdLeavingApplication;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<Reward> OnAdRewarded;
+
+		public void LoadAd(AdRequest request, string adUnitId) =>
+			Engine.Post(() => { m_Loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); });
+
+		public bool IsLoaded() => m_Loaded;
+
+		public void Show()
+		{
+			if (!m_Loaded) return;
+			m_Loaded = false;
+			Debug.Log("[ADS] Rewarded video shown");
+			OnAdOpening?.Invoke(this, EventArgs.Empty);
+			OnAdStarted?.Invoke(this, EventArgs.Empty);
+			OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+			OnAdClosed?.Invoke(this, EventArgs.Empty);
+		}
+	}
+
+	public class InterstitialAd
+	{
+		bool m_Loaded, m_Destroyed;
+
+		public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+		public InterstitialAd(string adUnitId) { }
+
+		public void LoadAd(AdRequest request) =>
+			Engine.Post(() => { if (m_Destroyed) return; m_Loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); });
+
+		public bool IsLoaded() => m_Loaded;
+
+		public void Show()
+		{
+			if (!m_Loaded) return;
+			m_Loaded = false;
+			Debug.Log("[ADS] Interstitial shown");
+			OnAdOpening?.Invoke(this, EventArgs.Empty);
+			OnAdClosed?.Invoke(this, EventArgs.Empty);
+		}
+
+		public void Destroy() { m_Destroyed = true; m_Loaded = false; }
+	}
+}
