@@ -76,7 +76,7 @@ public class AchievementData
 			{
 				btnCollect.gameObject.SetActive(false);
 			}
-			LoadingManager.Set(value: true);
+			LoadingManager.Set(true);
 			SendPlayfabCollect();
 		}
 		

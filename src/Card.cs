@@ -19,6 +19,7 @@ public class Card
 	/// that consistent with the quantity.
 	/// </summary>
 	public int[] v;
+	public enum INDEXES { QUANTITY, LEVEL }
 
 	Texture diffuse;
 	Texture normal;

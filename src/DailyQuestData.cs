@@ -60,7 +60,7 @@ public class DailyQuestData
 
 	public void Collect(GameObject button, string questTitle = "")
 	{
-		LoadingManager.Set(value: true);
+		LoadingManager.Set(true);
 		ExecuteCloudScriptRequest executeCloudScriptRequest = new ExecuteCloudScriptRequest();
 		executeCloudScriptRequest.FunctionName = "CollectDaily";
 		executeCloudScriptRequest.FunctionParameter = new
@@ -84,12 +84,12 @@ public class DailyQuestData
 				prefab.rew_type.sprite = DailyQuestHandler.Singleton.spriteComplete;
 				prefab.score.text = string.Empty;
 				UnityEngine.Object.Destroy(button);
-				LoadingManager.Set(value: false);
+				LoadingManager.Set(false);
 		}, delegate (PlayFabError error)
 		{
 				Debug.LogError("Error calling CollectDaily in Cloud Script:");
 				Debug.Log(error.ErrorMessage);
-				LoadingManager.Set(value: false);
+				LoadingManager.Set(false);
 		});
 	}
 }

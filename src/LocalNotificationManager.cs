@@ -16,7 +16,7 @@ public class LocalNotificationManager : MonoBehaviour
         Debug.Log("New message received");
     }
 
-    public static void SetLocalNotification(string mex, int time)
+    public static void SetLocalNotification(string mex, long time)
     {
         var notification    = new UM_Notification();
 

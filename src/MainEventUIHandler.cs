@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Oblelin;
 
 /// <summary>
 /// Holds only inspector references; it has no behaviour of its own.

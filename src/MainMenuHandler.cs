@@ -55,7 +55,7 @@ public class MainMenuHandler : MonoBehaviour
             TutorialManager.StartTutorial();
         }
 
-        StartCoroutine(Oblelin.UtilClass.InitGameObject(careerCamera));
+        StartCoroutine(UtilClass.InitGameObject(careerCamera));
 
         BundlePackHandler.Init(bundlePackHandler);
 

@@ -112,7 +112,7 @@ public class MatchmakingMenuHandler : MonoBehaviour
         // called back.
         while (dwnlCounter < matchmakingList.Length + 1)
         {
-            oppName.text = "\n" + LocalizedString.GetText("lbl_matchmaking_search") + Oblelin.UtilClass.StringIncremental(".", ref counter);
+            oppName.text = "\n" + LocalizedString.GetText("lbl_matchmaking_search") + UtilClass.StringIncremental(".", ref counter);
             yield return CoroutineOptimization.WaitSeconds05;
         }
 

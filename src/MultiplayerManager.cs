@@ -165,7 +165,7 @@ public class MultiplayerManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator ToMatchmaking(GameType gameType, Action callbackFailed)
 	{
-		LoadingManager.Set(on: true);
+		LoadingManager.Set(true);
 		bool r = false;
 		bool o = false;
 		bool f = false;
@@ -188,12 +188,12 @@ public class MultiplayerManager : MonoBehaviour
 			if (f)
 			{
 				callbackFailed?.Invoke();
-				LoadingManager.Set(on: false);
+				LoadingManager.Set(false);
 				yield break;
 			}
 			yield return null;
 		}
-		LoadingManager.Set(on: false);
+		LoadingManager.Set(false);
 		SceneManager.LoadScene("Matchmaking");
 	}
 }

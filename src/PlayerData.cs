@@ -196,7 +196,7 @@ public class PlayerData
 		}
 	}
 	
-	public static void UseCurrency(int amount, CurrencyType currency, string eventName, Action moneyUsed, Action moneyNotUsed)
+	public static void UseCurrency(int amount, CurrencyType currency, string eventName, Action moneyUsed = null, Action moneyNotUsed = null)
 	{
 		PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest()
 		                                    {
