@@ -142,21 +142,26 @@ public static class Program
 		return sb.ToString();
 	}
 
+	/// <summary>Prints the object if it shows something (a text, a button, a slider, a bar) or holds something that does.</summary>
 	static void Show(Transform t, int depth, StringBuilder sb)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
 		string label = t.name;
+		bool shows = false;
 		var text = t.GetComponent<Text>();
-		if (text != null && text.enabled && text.text.Length > 0) label += " \"" + text.text.Replace("\n", " ") + "\"";
+		if (text != null && text.enabled && text.text.Length > 0) { label += " \"" + text.text.Replace("\n", " ") + "\""; shows = true; }
 		var tmp = t.GetComponent<TMPro.TMP_Text>();
-		if (tmp != null && tmp.text.Length > 0) label += " \"" + tmp.text + "\"";
+		if (tmp != null && tmp.text.Length > 0) { label += " \"" + tmp.text + "\""; shows = true; }
 		var slider = t.GetComponent<Slider>();
-		if (slider != null) label += " [" + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]";
+		if (slider != null) { label += " [" + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]"; shows = true; }
 		var image = t.GetComponent<Image>();
-		if (image != null && image.type == Image.Type.Filled && image.fillAmount < 1) label += " [" + (int)(image.fillAmount * 100) + "%]";
+		if (image != null && image.type == Image.Type.Filled) { label += " [" + (int)Math.Round(image.fillAmount * 100) + "%]"; shows = true; }
 		var button = t.GetComponent<Button>();
-		if (button != null) label += button.interactable ? " (button)" : " (button, off)";
+		if (button != null) { label += button.interactable ? " (button)" : " (button, off)"; shows = true; }
+		var below = new StringBuilder();
+		foreach (Transform child in t) Show(child, depth + 1, below);
+		if (!shows && below.Length == 0) return;
 		sb.Append(' ', depth * 2).AppendLine(label);
-		foreach (Transform child in t) Show(child, depth + 1, sb);
+		sb.Append(below);
 	}
 }

@@ -66,10 +66,11 @@ public class AndroidStoreManager : AbstractStoreManager
 	{
 		Debug.Log ("[STORE MANAGER] OnBillingConnected");
 		foreach(UM_iProduct _productInfo in UM_InAppService.Client.Products){
-			storePriceOnlyList.Add(_productInfo.Id,_productInfo.PriceInMicros*10000);
-			storePriceList.Add(_productInfo.Id,_productInfo.Price);
-			GlobalStoreManager.storePriceOnlyList.Add(_productInfo.Id,_productInfo.PriceInMicros*10000);
-			GlobalStoreManager.storePriceList.Add(_productInfo.Id,_productInfo.Price);
+			// Set, not added: the store connects again after a restart.
+			storePriceOnlyList[_productInfo.Id] = _productInfo.PriceInMicros*10000;
+			storePriceList[_productInfo.Id] = _productInfo.Price;
+			GlobalStoreManager.storePriceOnlyList[_productInfo.Id] = _productInfo.PriceInMicros*10000;
+			GlobalStoreManager.storePriceList[_productInfo.Id] = _productInfo.Price;
 		}
 	}
 

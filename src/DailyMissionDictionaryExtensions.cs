@@ -21,7 +21,7 @@ public static class DailyMissionDictionaryExtensions
 	}
 	
 	/// <summary>
-	/// The loop changes no quest; the method only saves.
+	/// Advances the quests not yet complete whose val_y is the given one, then saves.
 	/// </summary>
 	public static void IncrementRace(this Dictionary<int, DailyQuestData> data, string bike, int step = 1)
 	{
@@ -29,6 +29,7 @@ public static class DailyMissionDictionaryExtensions
 		{
 			if (item.Value.current >= 0 && item.Value.current < item.Value.objective)
 			{
+				data.IncrementByValY(item.Key, bike, step);
 			}
 		}
 		DailyQuestRewardChecker.Save();

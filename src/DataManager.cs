@@ -176,6 +176,8 @@ public class DataManager : MonoBehaviour {
         keys.Add("cards_skin_suspension");
         keys.Add("cards_skin_kit");
 
+        keys.Add("daily_quests");
+
 
         // The callback is passed by method name, so renaming parsedatabase breaks this lookup
         // without a compile error.
@@ -210,10 +212,25 @@ public class DataManager : MonoBehaviour {
 
         ParseCards(dict);
 
+        parseDailyQuests(dict);
+
         isDatabaseLoaded = true;
 
 
 
+    }
+
+    /// <summary>
+    /// The daily quests to pick from, by id; each builds its text from its category.
+    /// </summary>
+    public void parseDailyQuests(Dictionary<string, string> dict)
+    {
+        DailyQuestRewardChecker.dailyQuests = new Dictionary<int, DailyQuestData>();
+        foreach (DailyQuestData quest in JsonWrapper.DeserializeObject<List<DailyQuestData>>(dict["daily_quests"]))
+        {
+            quest.Load();
+            DailyQuestRewardChecker.dailyQuests.Add(quest.id, quest);
+        }
     }
 
     public void parseGoogleCloudCredetials(Dictionary<string, string> dict)
@@ -265,6 +282,7 @@ public class DataManager : MonoBehaviour {
 
         //RaceList
         jsonResult = JsonWrapper.DeserializeObject<JsonArray>(dict["race_list"]);
+        RaceList.objectList = new Dictionary<string, RaceList>();
         foreach (var item in jsonResult)
         {
             var model = item as JsonObject;
@@ -309,8 +327,7 @@ public class DataManager : MonoBehaviour {
             data.main_event = int.Parse(ids[15]) > 0 ? true : false;
             
 
-            // RaceList.objectList is not recreated here, so an id that is already present makes
-            // Add throw.
+            // Add throws on a repeated id, which aborts the whole database parse.
             RaceList.objectList.Add(data.id, data);
         }
 

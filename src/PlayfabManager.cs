@@ -107,11 +107,12 @@ public class PlayfabManager : MonoBehaviour
 
                     if (!FacebookManager.IsAuntificated)
                     {
+                        StartCoroutine(WaitDatabase(() =>
                         PlayerData.SetAvatarWithHelmet(Card.EquipDefault(), s =>
                         {
                             Debug.Log("[PLAYFAB MANAGER] Avatar helmet set.");
                             return;
-                        });
+                        })));
                     }
                 }
                 else
@@ -126,6 +127,16 @@ public class PlayfabManager : MonoBehaviour
             PopUpHandler.ActivatePopup("lbl_title_error_connection", "lbl_message_error_connection", null, "lbl_button_error_connection", PopUpErrorHandler.OnConnectionErrorActionClick, string.Empty);
             Debug.LogError("[PLAYFAB MANAGER] Error logging in player with custom ID:\n" + error.ErrorMessage);
         });
+    }
+
+    /// <summary>
+    /// The avatar bucket is title data, which loads only after login.
+    /// </summary>
+    IEnumerator WaitDatabase(System.Action action)
+    {
+        while (!DataManager.Instance.isDatabaseLoaded)
+            yield return null;
+        action();
     }
 
     public void LoginWithFacebook(string facebookToken)

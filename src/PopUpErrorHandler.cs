@@ -12,7 +12,7 @@ public class PopUpErrorHandler : MonoBehaviour
 	public static OnErrorActionClick onErrorActionClick;
 	public static PopUpErrorHandler instance;
 
-	[SerializeField] private GameObject popupObject;
+	[Header("Popup"), SerializeField] private GameObject popupObject;
 	[SerializeField] private UITextLocalized title;
 	[SerializeField] private UITextLocalized text;
 	[SerializeField] private Button btn;

@@ -613,7 +613,7 @@ namespace PlayFab
 			return One("response", "True", "ResultItemId", prize["name"].ToString(), "loot", loot);
 		}
 
-		/// <summary>The reward of a daily quest (data/server.json "daily_quests"), once a day.</summary>
+		/// <summary>The reward of a daily quest (title data "daily_quests"), once a day.</summary>
 		static JsonArray CollectDaily(Account a, string questId)
 		{
 			string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
@@ -622,7 +622,7 @@ namespace PlayFab
 				a.QuestDay = today;
 				a.QuestsCollected.Clear();
 			}
-			var quest = ((JsonArray)Config["daily_quests"]).OfType<JsonObject>().FirstOrDefault(q => q["id"].ToString() == questId)
+			var quest = Table("daily_quests").OfType<JsonObject>().FirstOrDefault(q => q["id"].ToString() == questId)
 				?? throw new Failure(400, PlayFabErrorCode.ItemNotFound, "No daily quest " + questId);
 			if (a.QuestsCollected.Contains(questId))
 				throw new Failure(400, PlayFabErrorCode.InvalidParams, "Daily quest " + questId + " already collected today");

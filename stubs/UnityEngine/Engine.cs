@@ -261,8 +261,21 @@ namespace UnityEngine
 			foreach (var c in go.transform.m_Children) SetSceneRecursive(c.gameObject, scene);
 		}
 
-		/// <summary>Brings activeInHierarchy up to date below this object and sends Awake, OnEnable and OnDisable.</summary>
-		internal static void RefreshActive(GameObject go)
+		/// <summary>Brings activeInHierarchy up to date below these objects, then sends Awake, OnEnable and OnDisable:
+		/// as in Unity, a whole hierarchy is active before the first of its scripts wakes.</summary>
+		internal static void RefreshActive(params GameObject[] roots)
+		{
+			var changed = new List<(MonoBehaviour mb, bool active)>();
+			foreach (var go in roots) CollectActive(go, changed);
+			foreach (var (mb, active) in changed)
+			{
+				if (mb.m_Destroyed || mb.gameObject.m_ActiveInHierarchy != active) continue;
+				if (active) WakeAndEnable(mb);
+				else DisableBehaviour(mb);
+			}
+		}
+
+		static void CollectActive(GameObject go, List<(MonoBehaviour, bool)> changed)
 		{
 			if (go.m_Destroyed) return;
 			var parent = go.transform.m_Parent;
@@ -270,15 +283,9 @@ namespace UnityEngine
 			if (active != go.m_ActiveInHierarchy)
 			{
 				go.m_ActiveInHierarchy = active;
-				foreach (var mb in go.m_Components.OfType<MonoBehaviour>().ToArray())
-				{
-					if (mb.m_Destroyed || go.m_ActiveInHierarchy != active) continue;
-					if (active) WakeAndEnable(mb);
-					else DisableBehaviour(mb);
-				}
+				foreach (var mb in go.m_Components.OfType<MonoBehaviour>()) changed.Add((mb, active));
 			}
-			foreach (var child in go.transform.m_Children.ToArray())
-				if (!child.gameObject.m_Destroyed) RefreshActive(child.gameObject);
+			foreach (var child in go.transform.m_Children) CollectActive(child.gameObject, changed);
 		}
 
 		static void WakeAndEnable(MonoBehaviour mb)
@@ -458,8 +465,7 @@ namespace UnityEngine
 			finally { s_BuildTarget = null; }
 			scene.loaded = true;
 			Time.timeSinceLevelLoadStart = Time.time;
-			foreach (var root in s_Roots.ToArray())
-				if (root.m_Scene == scene) RefreshActive(root);
+			RefreshActive(s_Roots.Where(r => r.m_Scene == scene).ToArray());
 			Safe(() => SceneManagement.SceneManager.RaiseLoaded(old?.ToScene() ?? default, scene.ToScene()));
 		}
 

@@ -23,10 +23,13 @@ public abstract class GameTest : IDisposable
 
 	void OnLog(string message, string stack, LogType type)
 	{
-		logs.Add((type == LogType.Log ? "" : type + ": ") + message);
+		logs.Add((type == LogType.Log ? "" : type + ": ") + message + (type == LogType.Exception ? "\n" + stack : ""));
 	}
 
 	protected IEnumerable<string> Errors => logs.FindAll(l => l.StartsWith("Exception") || l.StartsWith("Error"));
+
+	/// <summary>Nothing the game logged was an error or an exception.</summary>
+	protected void NoErrors() => Assert.True(!logs.Exists(l => l.StartsWith("Exception") || l.StartsWith("Error")), string.Join("\n", Errors));
 
 	public virtual void Dispose()
 	{
@@ -34,4 +37,45 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		try { Directory.Delete(dataDir, true); } catch (IOException) { }
 	}
+}
+
+/// <summary>
+/// A test that runs the game from the host's scenes: Start loads first, and a guest login reaches the main menu.
+/// </summary>
+public abstract class SessionTest : GameTest
+{
+	protected readonly System.IO.StringWriter output = new System.IO.StringWriter();
+
+	protected SessionTest()
+	{
+		Card.objectList = null;
+		Scenes.Register();
+	}
+
+	protected static string SceneName => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+	protected void Boot()
+	{
+		Engine.Boot("Start");
+		Engine.Frame();
+	}
+
+	/// <summary>Logs in as a guest from a fresh Start scene and waits for the main menu.</summary>
+	protected void LoginAsGuest()
+	{
+		Boot();
+		UnityEngine.Object.FindObjectOfType<StartManager>().OnLoginGuestClick();
+		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 60), "the main menu did not open");
+		Engine.RunSeconds(1);
+	}
+
+	/// <summary>A typed command of the host, as a player enters it.</summary>
+	protected string Run(string command)
+	{
+		output.GetStringBuilder().Clear();
+		Program.Run(command, output);
+		return output.ToString();
+	}
+
+	protected T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 }
