@@ -14,10 +14,11 @@ public static partial class Scenes
 		var nav = menu.GetComponent<MenuNavigationManager>();
 		var panels = Child(menu, "Panels");
 		foreach (var p in new (string name, Type type, Action<GameObject> layout)[] {
-			("main", typeof(DailyQuestHandler), null), ("race", typeof(CareerMenuHandler), null), ("shop", typeof(ShopHandler), null),
-			("personalizzazione", typeof(CustomizationPanelHandler), null), ("upgrade", typeof(UpgradePanelHandler), null),
-			("multiplayer", typeof(MultiplayerMenuHandler), null), ("bundlepack", typeof(BundlePackHandler), null),
-			("spinandwin", typeof(SpinAndWinManager), SpinAndWinPanel), ("testrace", typeof(RaceMenuHandler), null), ("credits", null, null), ("loading", null, null) })
+			("main", typeof(DailyQuestHandler), go => MainPanel(go)), ("race", typeof(CareerMenuHandler), go => RacePanel(go)), ("shop", typeof(ShopHandler), go => ShopPanel(go)),
+			("personalizzazione", typeof(CustomizationPanelHandler), go => GaragePanel(go)), ("upgrade", typeof(UpgradePanelHandler), go => UpgradePanel(go)),
+			("multiplayer", typeof(MultiplayerMenuHandler), go => MultiplayerPanel(go)), ("bundlepack", typeof(BundlePackHandler), go => BundlePackPanel(go)),
+			("spinandwin", typeof(SpinAndWinManager), go => SpinAndWinPanel(go)), ("testrace", typeof(RaceMenuHandler), go => TestRacePanel(go)),
+			("credits", null, go => CreditsPanel(go)), ("loading", null, null) })
 		{
 			var panel = Panel(panels, "Panel_" + p.name, p.name == "main", p.type == null ? new Type[0] : new[] { p.type });
 			p.layout?.Invoke(panel);
@@ -36,8 +37,26 @@ public static partial class Scenes
 		var bar = Root("Barra", typeof(BarraHandler));
 		var settings = Panel(bar, "settingsPanel", false, typeof(SettingsManager));
 		bar.GetComponent<BarraHandler>().settingsPanel = settings;
+		SettingsPanel(settings);
 		var stage = Root("CrateStage", typeof(CrateStageHandler));
+		CrateStage(stage);
 		var tutorial = Root("Tutorial", typeof(TutorialManager));
+		MenuTutorial(tutorial);
 		Wire(bike, menu, bar, stage, tutorial);
 	}
+
+	// The layout of each part, in host/Panels/ (a part with no layout there keeps what Build.Wire gives it).
+	static partial void MainPanel(GameObject panel);
+	static partial void RacePanel(GameObject panel);
+	static partial void ShopPanel(GameObject panel);
+	static partial void GaragePanel(GameObject panel);
+	static partial void UpgradePanel(GameObject panel);
+	static partial void MultiplayerPanel(GameObject panel);
+	static partial void BundlePackPanel(GameObject panel);
+	static partial void TestRacePanel(GameObject panel);
+	static partial void CreditsPanel(GameObject panel);
+	static partial void SettingsPanel(GameObject panel);
+	static partial void SpinAndWinPanel(GameObject panel);
+	static partial void CrateStage(GameObject stage);
+	static partial void MenuTutorial(GameObject tutorial);
 }

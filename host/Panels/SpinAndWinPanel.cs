@@ -6,7 +6,7 @@ using static Build;
 
 public static partial class Scenes
 {
-	static void SpinAndWinPanel(GameObject panel)
+	static partial void SpinAndWinPanel(GameObject panel)
 	{
 		var manager = panel.GetComponent<SpinAndWinManager>();
 		manager.spinWheel = Child<SpinWheel>(panel, "spinWheel");
