@@ -16,6 +16,7 @@ public static partial class Scenes
 		Engine.RegisterScene("Start", StartScene);
 		Engine.RegisterScene("StartLoading", StartLoadingScene);
 		Engine.RegisterScene("MainMenu", MainMenuScene);
+		RegisterRaceScenes();
 
 		// Prefab fields: the component each prefab carries.
 		Prefab("BundlePackHandler.itemPrefab", typeof(BundlePackItem));
@@ -26,7 +27,12 @@ public static partial class Scenes
 		Prefab("HardCurrencyShopPanelHandler.CurrencyBtnPrefab", typeof(CurrencyButtonHandler));
 		Prefab("SoftCurrencyShopPanel.currencyBtnPrefab", typeof(CoinShopButtonHandler));
 		Prefab("CustomizationPanel.customizationButton", typeof(CustomizationButtonHandler));
-		Prefab("RaceMenuHandler.raceBtnPrefab", typeof(TrackButtonDebug));
+		Prefab("RaceMenuHandler.raceBtnPrefab", () =>
+		{
+			var button = Root("raceBtnPrefab", typeof(Button), typeof(TrackButtonDebug));
+			button.GetComponent<Button>().onClick.AddPersistentListener((UnityAction)button.GetComponent<TrackButtonDebug>().BtnClick);
+			return button;
+		});
 		Prefab("RewardTuplaHandler.rewardPrefab", typeof(Image));
 	}
 
@@ -34,7 +40,8 @@ public static partial class Scenes
 	public static Button Btn(GameObject parent, string name, UnityAction onClick = null, string label = null)
 	{
 		var b = Child<Button>(parent, name);
-		if (onClick != null) b.onClick.AddListener(onClick);
+		if (onClick != null && onClick.Target is UnityEngine.Object) b.onClick.AddPersistentListener(onClick);
+		else if (onClick != null) b.onClick.AddListener(onClick);
 		if (label != null) Child<UITextLocalized>(b.gameObject, "Text").loc_Text = label;
 		return b;
 	}

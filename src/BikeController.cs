@@ -9,7 +9,10 @@ using UnityEngine;
 /// </summary>
 public class BikeController : MonoBehaviour
 {
-	public const string inputAcc = "Acc", inputRot = "Rot", inputBoost = "Boost";
+	/// <summary>
+	/// The HUD's inputs (ButtonsController.SetInput): throttle 0..1, lean -1 (back) .. 1 (forward), boost.
+	/// </summary>
+	public const string inputAcc = "Vertical", inputRot = "Horizontal", inputBoost = "Boost";
 
 	public static BikeController player;
 	public static BikeController opp;
@@ -27,7 +30,7 @@ public class BikeController : MonoBehaviour
 	public CircleCollider2D wheelCollider;
 	[Tooltip("Boost: extra motor speed and acceleration, and how long it lasts.")]
 	public float boostSpeed = 750f, boostAcc = 10f, boostTime = 3f;
-	[Tooltip("Degrees per second the front wheel falls back when not leaning back.")]
+	[Tooltip("Degrees per second the front wheel falls back from a 45 degree wheelie.")]
 	public float wheelieFall = 90f;
 
 	[HideInInspector] public Dictionary<string, int> gameStats = NewGameStats();
@@ -170,7 +173,7 @@ public class BikeController : MonoBehaviour
 		// Lean: eases towards the input, back to nothing when released, turning at up to rotVelMax.
 		float rot = IsPlayer && !finished ? ButtonsController.GetInput(inputRot) : 0;
 		bikeRot = Mathf.MoveTowards(bikeRot, rot, (rot != 0 ? bikeStat.rotAcc : bikeStat.rotAccReset) * dt);
-		float turn = Mathf.Clamp(bikeRot * bikeStat.rotForce, -bikeStat.rotVelMax, bikeStat.rotVelMax) * dt;
+		float turn = Mathf.Clamp(-bikeRot * bikeStat.rotForce, -bikeStat.rotVelMax, bikeStat.rotVelMax) * dt;
 
 		Vector3 pos = transform.position;
 		float vx = airborne ? rigidbody2d.velocity.x : motorSpeed / 360f * WheelCircumference;
@@ -195,8 +198,9 @@ public class BikeController : MonoBehaviour
 			else
 			{
 				vy = vyGround;
-				pitch += turn > 0 ? turn : turn - (bikeRot <= 0 ? wheelieFall * dt : 0);
-				pitch = Mathf.Max(0, pitch);
+				// Leaning back lifts the front wheel; its weight pulls it down harder the higher it is, so a held
+				// lean settles into a steady wheelie.
+				pitch = Mathf.Max(0, pitch + turn - wheelieFall * pitch / 45f * dt);
 				angle = slope + pitch;
 				if (pitch >= 90f)
 				{
@@ -337,7 +341,9 @@ public class BikeController : MonoBehaviour
 		{
 			rewindTimes++;
 		}
-		if (rewindTimes >= RaceHub.TrackLaps || IsPlayer && RaceHub.RaceTime >= RaceHub.RaceTimeMax)
+		// Distance and endurance races end at their goal distance; every race at its last lap; the player's at its time limit.
+		bool distanceReached = (RaceHub.Race.type == RaceType.Distance || RaceHub.Race.type == RaceType.Endurance) && transform.position.x > RaceHub.Race.goal[0];
+		if (rewindTimes >= RaceHub.TrackLaps || IsPlayer && (RaceHub.RaceTime >= RaceHub.RaceTimeMax || distanceReached))
 		{
 			Finish();
 		}

@@ -90,7 +90,13 @@ namespace UnityEngine
 		public void Rebind() { m_State = ""; }
 		public void Update(float deltaTime) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { m_Name = m_State };
-		public Transform GetBoneTransform(HumanBodyBones bone) => transform;
+		/// <summary>The body part named after the bone (any case), else the animated object itself.</summary>
+		public Transform GetBoneTransform(HumanBodyBones bone)
+		{
+			foreach (var t in GetComponentsInChildren<Transform>(true))
+				if (string.Equals(t.name, bone.ToString(), StringComparison.OrdinalIgnoreCase)) return t;
+			return transform;
+		}
 		public static int StringToHash(string name) => name.GetHashCode();
 	}
 

@@ -676,7 +676,12 @@ namespace UnityEngine
 		{
 			foreach (var f in SerializedFields(src.GetType()))
 			{
-				if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
+				if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
+				{
+					var from = (Events.UnityEventBase)f.GetValue(src);
+					if (from != null) ((Events.UnityEventBase)f.GetValue(dst))?.CopyPersistent(from, o => o != null && map.TryGetValue(o, out var m) ? m : o);
+					continue;
+				}
 				f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
 			}
 		}

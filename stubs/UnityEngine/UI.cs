@@ -16,10 +16,28 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		protected readonly List<Delegate> m_Listeners = new List<Delegate>();
+		readonly List<(Object target, System.Reflection.MethodInfo method)> m_Persistent = new List<(Object, System.Reflection.MethodInfo)>();
 		public int GetListenerCount() => m_Listeners.Count;
+		public int GetPersistentEventCount() => m_Persistent.Count;
 		public void RemoveAllListeners() => m_Listeners.Clear();
+
+		/// <summary>A listener as a scene file saves it (what the inspector wires): kept by Instantiate, its target
+		/// pointing into the copy.</summary>
+		public void AddPersistentListener(Delegate call) => m_Persistent.Add(((Object)call.Target, call.Method));
+
+		internal void CopyPersistent(UnityEventBase source, Func<Object, Object> remap)
+		{
+			foreach (var (target, method) in source.m_Persistent) m_Persistent.Add((remap(target), method));
+		}
+
 		protected void Call(params object[] args)
 		{
+			foreach (var (target, method) in m_Persistent.ToArray())
+			{
+				if (target == null) continue;
+				try { method.Invoke(target, method.GetParameters().Length == 0 ? null : args); }
+				catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			}
 			foreach (var l in m_Listeners.ToArray())
 			{
 				try { l.DynamicInvoke(args); }
