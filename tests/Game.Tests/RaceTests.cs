@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RaceTests : SessionTest
+{
+	/// <summary>Loads the race from the main menu as a race button does, taps through the loading screen and
+	/// waits for the rider to be ready at the gate.</summary>
+	void EnterRace(string raceId, GameType type = GameType.Single)
+	{
+		LoginAsGuest();
+		RaceHub.LoadRace(raceId, type);
+		Assert.True(Engine.RunUntil(() => SceneName == "SceneLoading", 5));
+		Engine.RunSeconds(3);
+		Run("click screen");
+		Assert.True(Engine.RunUntil(() => SceneName == "Core" && !BikeController.player.initialRagdoll, 10));
+	}
+
+	static void Input(string name, float value) => ButtonsController.SetInput(name, value);
+
+	/// <summary>Holds the throttle at this much until the race ends (or the time runs out).</summary>
+	static bool RideToEnd(float throttle, float seconds = 120)
+	{
+		Input(BikeController.inputAcc, throttle);
+		return Engine.RunUntil(() => RaceHub.Hub == null || RaceHub.RaceState == RaceState.End, seconds);
+	}
+
+	/// <summary>At the next kicker's lip, leans (back: -1, forward: 1) until the bike has turned a whole flip.</summary>
+	static void Flip(float lean)
+	{
+		var bike = BikeController.player;
+		Assert.True(Engine.RunUntil(() => Mathf.Repeat(bike.transform.position.x, 96) > 40 && Mathf.Repeat(bike.transform.position.x, 96) < 45, 30));
+		Input(BikeController.inputRot, lean);
+		float turned = 0, last = bike.transform.eulerAngles.z;
+		Engine.RunUntil(() =>
+		{
+			float z = bike.transform.eulerAngles.z;
+			turned += Mathf.Abs(Mathf.DeltaAngle(last, z));
+			last = z;
+			return turned > 330;
+		}, 6);
+		Input(BikeController.inputRot, 0);
+		Engine.RunSeconds(3);
+	}
+
+	[Fact]
+	public void ASideRaceFromTheCareerScreenIsWonOnHeldThrottleAndMarkedWon()
+	{
+		LoginAsGuest();
+		Run("call MainMenuHandler.OnRaceClick");
+		Engine.RunSeconds(1);
+		var career = Find<CareerMenuHandler>();
+		int slot = career.eventRaceBtnList.FindIndex(b => b.raceName.text == RaceList.objectList["1"].DisplayNameLocalized());
+		career.eventRaceBtnList[slot].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.True(Engine.RunUntil(() => SceneName == "SceneLoading", 5));
+		Engine.RunSeconds(3);
+		Run("click screen");
+		Assert.True(Engine.RunUntil(() => SceneName == "Core" && !BikeController.player.initialRagdoll, 10));
+
+		Assert.True(RideToEnd(1));
+		Assert.True(RaceHub.PlayerWin);
+		Assert.True(Engine.RunUntil(() => SceneName == "EndGame", 5));
+		Engine.RunSeconds(2);
+		Assert.EndsWith("#", PlayerPrefs.GetString("career_race_" + slot));
+		NoErrors();
+	}
+
+	[Theory]
+	[InlineData("1", 1f, true)]
+	[InlineData("1", 0.6f, false)]
+	[InlineData("2", 1f, true)]
+	[InlineData("2", 0.5f, false)]
+	[InlineData("3", 1f, true)]
+	[InlineData("3", 0.6f, false)]
+	[InlineData("4", 1f, true)]
+	public void EachRaceTypeIsWonOrLostByTheThrottle(string raceId, float throttle, bool win)
+	{
+		EnterRace(raceId);
+		Assert.True(RideToEnd(throttle));
+		Assert.Equal(win, RaceHub.PlayerWin);
+	}
+
+	[Fact]
+	public void AnEnduranceRaceEndsLostAtTheFirstFall()
+	{
+		EnterRace("4");
+		Input(BikeController.inputAcc, 1);
+		Flip(-1);
+		Input(BikeController.inputRot, -1);
+		Assert.True(RideToEnd(1));
+		Assert.False(RaceHub.PlayerWin);
+		Assert.True(RaceHub.playerRaceDist < RaceHub.Race.goal[0]);
+	}
+
+	[Fact]
+	public void TrickRacesCountTheFlipsAndWheeliesTheRiderDoes()
+	{
+		EnterRace("6");
+		Input(BikeController.inputAcc, 1);
+		Flip(-1);
+		Assert.Equal(1, BikeController.player.gameStats[PlayerData.statsPlayfab_BF]);
+		Flip(1);
+		Assert.Equal(1, BikeController.player.gameStats[PlayerData.statsPlayfab_FF]);
+		Assert.True(RideToEnd(1));
+		Assert.False(RaceHub.PlayerWin);
+	}
+}
