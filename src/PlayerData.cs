@@ -360,8 +360,8 @@ public class PlayerData
 	
 	public static int LvlXpNext(int xp)
 	{
-		// On the last levels, the current xp is returned, so the progress bar reads as full.
-		return  XpToLevel(xp) < PlayerLevelData.objectList.Count - 1 ? PlayerLevelData.objectList[XpToLevel(xp)].xp : xp;
+		// At the top level, the current xp is returned, so the progress bar reads as full.
+		return  XpToLevel(xp) < PlayerLevelData.objectList.Count ? PlayerLevelData.objectList[XpToLevel(xp)].xp : xp;
 	}
 	
 	public static int XpMax()
@@ -371,8 +371,7 @@ public class PlayerData
 	
 	public static int XpForLEvelUp()
 	{
-		// Throws at the top level, where Level equals the list count.
-		return PlayerLevelData.objectList[Level].xp;
+		return LvlXpNext(Xp);
 	}
 	
 	public static int XpGained(int stato)

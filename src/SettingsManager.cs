@@ -144,7 +144,7 @@ public class SettingsManager : MonoBehaviour
 		nextLevel.text = string.Empty + (PlayerData.Level + 1);
 		xpNeeded.text = PlayerData.Xp + "/" + PlayerData.XpForLEvelUp();
 		// The crate icon comes from the reward lootbox of the entry indexed by the current level.
-		nextCrateRew.sprite = AssetBundleManager.GetAsset<Sprite>(AssetBundleManager.BundleShopSprite, LootboxData.objectList[PlayerLevelData.objectList[PlayerData.Level].rewloot].sprite);
+		nextCrateRew.sprite = AssetBundleManager.GetAsset<Sprite>(AssetBundleManager.BundleShopSprite, LootboxData.objectList[PlayerLevelData.objectList[Mathf.Min(PlayerData.Level, PlayerLevelData.objectList.Count - 1)].rewloot].sprite);
 		idPlayefab.text = "ID.: " + PlayerData.Instance.PlayerId;
 	}
 
@@ -198,7 +198,7 @@ public class SettingsManager : MonoBehaviour
 			_musicOption = true;
 			PlayerPrefs.SetInt("musicOn", 1);
 			musicGUI.sprite = musicON;
-			AudioManager.playMusic("Menu");
+			AudioManager.playMusic("Menu", false);
 		}
 	}
 
@@ -274,6 +274,7 @@ public class SettingsManager : MonoBehaviour
 		FacebookManager.ResetUserData();
 		PlayfabManager.UnlinkFacebook(delegate
 		{
+			MenuNavigationManager.Instance.removeLoading();
 			SetOption();
 			BarraHandler.SetProfileName(PlayerData.Instance.name);
 			BarraHandler.SetProfileImg(PlayerData.Instance.profileImage);
