@@ -126,6 +126,15 @@ public static partial class Scenes
 		hud.Set("boostBar", new[] { Child<Image>(controls, "boostBar") });
 		hud.Set("homeBtn", Btn(hud.gameObject, "btnHome", hud.ToMainMenu).gameObject);
 		hud.Set("resetBtn", Btn(hud.gameObject, "btnReset", hud.ResetPlayerBike).gameObject);
+		hud.Set("optionsCamera", Panel(hud.gameObject, "optionsCamera", false));
+		hud.Set("optionsBike", Panel(hud.gameObject, "optionsBike", false));
+		Btn(hud.gameObject, "btnOptionsCamera", hud.OpenOptionsCamera);
+		Btn(hud.gameObject, "btnOptionsBike", hud.OpenOptionsBike);
+		HudSlider(hud, "optionsCamera", "sldCamRotX", hud.SetSldCamRotX, -30, 30);
+		HudSlider(hud, "optionsCamera", "sldCamRotY", hud.SetSldCamRotY, -60, 60);
+		HudSlider(hud, "optionsCamera", "sldCamDist", hud.SetSldCamDist, 10, 100);
+		HudSlider(hud, "optionsBike", "sldBikeSpeed", hud.SetSldBikeSpeed, 500, 3000);
+		HudSlider(hud, "optionsBike", "sldBikeAcc", hud.SetSldBikeAcc, 1, 30);
 		hud.Set("countdown", new[] { Child<Animator>(hud.gameObject, "countdown3"), Child<Animator>(hud.gameObject, "countdown2"), Child<Animator>(hud.gameObject, "countdown1") });
 
 		var camera = Root("Camera", typeof(Camera), typeof(CameraController)).GetComponent<CameraController>();
@@ -149,6 +158,15 @@ public static partial class Scenes
 		var ctrl = button.gameObject.AddComponent<BtnCtrl>();
 		ctrl.Set("inputKey", input).Set("pointerDownValue", value);
 		return button;
+	}
+
+	/// <summary>A tuning slider of the debug panels: moving it hands the slider to its setter.</summary>
+	static void HudSlider(ButtonsController hud, string panel, string name, Action<Slider> setter, float min, float max)
+	{
+		var slider = Child<Slider>(hud.transform.Find(panel).gameObject, name);
+		slider.minValue = min;
+		slider.maxValue = max;
+		slider.onValueChanged.AddListener(v => setter(slider));
 	}
 
 	static void EndGameScene()

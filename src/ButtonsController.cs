@@ -726,7 +726,7 @@ public class ButtonsController : MonoBehaviour
     /// </summary>
     public void SetSldCamDist(Slider sld) { CameraController.instance.offset = new Vector3(CameraController.instance.offset.x, CameraController.instance.offset.y, sld.value / 10); txtSldCamDist.text = "Camera distance: " + (sld.value / 10).ToString(); }
     public void SetSldCamRotY(Slider sld) { CameraController.instance.sldCamRotY = sld.value; txtSldCamRotY.text = "Camera yaw: " + (sld.value).ToString(); }
-    public void SetSldCamRotX(Slider sld) { CameraController.instance.sldCamRotY = sld.value; txtSldCamRotX.text = "Camera pitch: " + (sld.value).ToString(); }
+    public void SetSldCamRotX(Slider sld) { CameraController.instance.sldCamRotX = sld.value; txtSldCamRotX.text = "Camera pitch: " + (sld.value).ToString(); }
     public void SetSldCamPosY(Slider sld) { CameraController.instance.offset = new Vector3(CameraController.instance.offset.x, sld.value / 10, CameraController.instance.offset.z); txtSldCamPosY.text = "Camera elevation: " + (sld.value / 10).ToString(); }
     public void SetSldCamPosX(Slider sld) { CameraController.instance.offset = new Vector3(sld.value / 10, CameraController.instance.offset.y, CameraController.instance.offset.z); txtSldCamPosX.text = "Camera position: " + (sld.value / 10).ToString(); }
 

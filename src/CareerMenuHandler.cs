@@ -17,7 +17,7 @@ public class CareerMenuHandler : MonoBehaviour
     public const string careerRaceLastKey = "careerRaceLast";
     public const string careerMainKey = "careerMain";
     /// <summary>
-    /// Written only here as a declaration; the shown code never assigns it.
+    /// The side-race slot being played (set by RaceButton); -1 for the main event, which has no slot.
     /// </summary>
     public static int playingRaceIndex;
     // objects references
@@ -372,6 +372,7 @@ public class CareerMenuHandler : MonoBehaviour
             new Parameter(FirebaseAnalytics.ParameterLevel, careerMainRace.id)
         };
         FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventLevelStart, param);
+        playingRaceIndex = -1;
         RaceHub.LoadRaceWithCheckLootbox(careerMainRace.id, GameType.Single);
     }
     #endregion

@@ -48,7 +48,9 @@ public abstract class SessionTest : GameTest
 
 	protected SessionTest()
 	{
+		// What a new process would start with: no cards owned, no menu panel asked for.
 		Card.objectList = null;
+		NavigationDataManager.OverrideNavigation = false;
 		Scenes.Register();
 	}
 

@@ -105,4 +105,73 @@ public class RaceTests : SessionTest
 		Assert.True(RideToEnd(1));
 		Assert.False(RaceHub.PlayerWin);
 	}
+
+	[Fact]
+	public void TheHudBoostsResetsSavesTheReplayAndLeaves()
+	{
+		EnterRace("3");
+		Input(BikeController.inputAcc, 1);
+		Assert.True(Engine.RunUntil(() => RaceHub.RaceStart, 10));
+		Engine.RunSeconds(3);
+		Input(BikeController.inputBoost, 1);
+		Engine.RunSeconds(0.5f);
+		Assert.True(BikeController.player.boost.time > 0);
+		Assert.Equal(2, PlayerData.OwnedMoney(CurrencyType.BO));
+
+		Run("call ButtonsController.SaveReplay");
+		Assert.Contains("\"re\":[{", PlayerPrefs.GetString("r_" + RaceHub.TrackName + ".txt"));
+
+		var pitch = GameObject.Find("sldCamRotX");
+		Assert.Null(pitch);
+		Run("click btnOptionsCamera");
+		GameObject.Find("sldCamRotX").GetComponent<UnityEngine.UI.Slider>().value = 12;
+		Assert.Equal(12, CameraController.instance.sldCamRotX);
+
+		Run("click btnReset");
+		Assert.Equal(RaceState.Countdown, RaceHub.RaceState);
+		Assert.Equal(2, BikeController.player.transform.position.x, 1);
+
+		Run("click btnHome");
+		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 5));
+		Engine.RunSeconds(1);
+		Assert.True(Find<CareerMenuHandler>().isActiveAndEnabled);
+	}
+
+	[Fact]
+	public void TheMainEventIsRacedFromItsButtonAndLeavesTheSideRacesAlone()
+	{
+		LoginAsGuest();
+		PlayerData.StatsPlayfab["main_career_current_races_won"] = 2;
+		Run("call MainMenuHandler.OnRaceClick");
+		Engine.RunSeconds(1);
+		string[] sideRaces = Enumerable.Range(0, 4).Select(i => PlayerPrefs.GetString("career_race_" + i)).ToArray();
+		Run("click btnMainEvent");
+		Assert.True(Engine.RunUntil(() => SceneName == "SceneLoading", 5));
+		Assert.Equal("m1", RaceHub.raceId);
+		Engine.RunSeconds(3);
+		Run("click screen");
+		Assert.True(Engine.RunUntil(() => SceneName == "Core" && !BikeController.player.initialRagdoll, 10));
+		Assert.True(RideToEnd(1));
+		Assert.True(RaceHub.PlayerWin);
+		Assert.True(Engine.RunUntil(() => SceneName == "EndGame", 5));
+		Engine.RunSeconds(2);
+		Assert.Equal(sideRaces, Enumerable.Range(0, 4).Select(i => PlayerPrefs.GetString("career_race_" + i)).ToArray());
+	}
+
+	[Fact]
+	public void TheTrackTestListsTheTracksAndRacesOnOne()
+	{
+		LoginAsGuest();
+		Run("call MainMenuHandler.GoToTrackTest");
+		Engine.RunSeconds(1);
+		Assert.Contains("T_00", Program.Show("Panel_testrace"));
+		Run("click raceBtnPrefab(Clone)");
+		Assert.Equal("DEBUGTRACK:T_00", RaceHub.raceId);
+		Assert.True(Engine.RunUntil(() => SceneName == "SceneLoading", 5));
+		Engine.RunSeconds(3);
+		Run("click screen");
+		Assert.True(Engine.RunUntil(() => SceneName == "Core", 10));
+		Assert.Equal("T_00", RaceHub.TrackName);
+		Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
+	}
 }
