@@ -676,7 +676,12 @@ namespace UnityEngine
 		{
 			foreach (var f in SerializedFields(src.GetType()))
 			{
-				if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
+				if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
+				{
+					if (f.GetValue(src) is Events.UnityEventBase from && f.GetValue(dst) is Events.UnityEventBase to)
+						to.CopyPersistent(from, o => map.TryGetValue(o, out var m) ? m : o);
+					continue;
+				}
 				f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
 			}
 		}

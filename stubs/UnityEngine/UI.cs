@@ -18,6 +18,14 @@ namespace UnityEngine.Events
 		protected readonly List<Delegate> m_Listeners = new List<Delegate>();
 		public int GetListenerCount() => m_Listeners.Count;
 		public void RemoveAllListeners() => m_Listeners.Clear();
+		/// <summary>Instantiate keeps the listeners a saved file holds (a named method of an object, not a lambda), each
+		/// pointed by map at the clone's part.</summary>
+		internal void CopyPersistent(UnityEventBase from, Func<UnityEngine.Object, UnityEngine.Object> map)
+		{
+			foreach (var l in from.m_Listeners)
+				if (l.Target is UnityEngine.Object target && !l.Method.Name.StartsWith("<"))
+					m_Listeners.Add(Delegate.CreateDelegate(l.GetType(), map(target), l.Method));
+		}
 		protected void Call(params object[] args)
 		{
 			foreach (var l in m_Listeners.ToArray())
