@@ -14,7 +14,7 @@ public static partial class Scenes
 		var nav = menu.GetComponent<MenuNavigationManager>();
 		var panels = Child(menu, "Panels");
 		foreach (var p in new (string name, Type type, Action<GameObject> layout)[] {
-			("main", typeof(DailyQuestHandler), go => MainPanel(go)), ("race", typeof(CareerMenuHandler), go => RacePanel(go)), ("shop", typeof(ShopHandler), go => ShopPanel(go)),
+			("main", null, go => MainPanel(go)), ("race", typeof(CareerMenuHandler), go => RacePanel(go)), ("shop", typeof(ShopHandler), go => ShopPanel(go)),
 			("personalizzazione", typeof(CustomizationPanelHandler), go => GaragePanel(go)), ("upgrade", typeof(UpgradePanelHandler), go => UpgradePanel(go)),
 			("multiplayer", typeof(MultiplayerMenuHandler), go => MultiplayerPanel(go)), ("bundlepack", typeof(BundlePackHandler), go => BundlePackPanel(go)),
 			("spinandwin", typeof(SpinAndWinManager), go => SpinAndWinPanel(go)), ("testrace", typeof(RaceMenuHandler), go => TestRacePanel(go)),
@@ -34,16 +34,27 @@ public static partial class Scenes
 		Btn(main, "btnUpgrade", handler.GotoUpgrade, "lbl_upgrade");
 		handler.spinAndWinBtn = Btn(main, "btnSpinAndWin", handler.GotoSpinAndWin, "lbl_spinandwin_title").gameObject;
 		Btn(main, "btnTrackTest", handler.GoToTrackTest);
+		Child<MenuRotateAmbient>(main, "bikeDragArea").stage = bike;
 		var bar = Root("Barra", typeof(BarraHandler));
 		var settings = Panel(bar, "settingsPanel", false, typeof(SettingsManager));
 		bar.GetComponent<BarraHandler>().settingsPanel = settings;
 		SettingsPanel(settings);
+		var barra = bar.GetComponent<BarraHandler>();
+		Btn(bar, "btnGems", barra.HardClick);
+		Btn(bar, "btnCoins", barra.SoftClick);
+		Btn(bar, "btnSettings", barra.GotoSettings);
 		var stage = Root("CrateStage", typeof(CrateStageHandler));
 		CrateStage(stage);
 		var tutorial = Root("Tutorial", typeof(TutorialManager));
 		MenuTutorial(tutorial);
 		Wire(bike, menu, bar, stage, tutorial);
+		// The coins that fly to the top bar's balances when they grow.
+		var fx = bar.AddComponent<FxManager>();
+		fx.coins = new[] { Coin(CurrencyType.C1), Coin(CurrencyType.C2) };
+		fx.coinTargets = new[] { barra.coinLabel.transform, barra.gemLabel.transform };
 	}
+
+	static GameObject Coin(CurrencyType type) => MakePrefab("FxManager.coins." + type, () => Root("coin" + type, typeof(FxCoin)).GetComponent<FxCoin>().Set("currencyType", type).gameObject);
 
 	// The layout of each part, in host/Panels/ (a part with no layout there keeps what Build.Wire gives it).
 	static partial void MainPanel(GameObject panel);

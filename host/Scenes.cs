@@ -22,7 +22,7 @@ public static partial class Scenes
 		Prefab("CardShopPanel.cardBtnPrefab", typeof(CardShopButtonHandler));
 		Prefab("CareerMenuHandler.RaceMainPrefab", typeof(MainEventUIHandler));
 		Prefab("CrateShopPanel.currencyBtnPrefab", typeof(CrateShopButtonHandler));
-		Prefab("DailyQuestHandler.prefabDailyQuest", typeof(PrefabDailyQuest));
+		Prefab("DailyQuestHandler.prefabDailyQuest", DailyQuestPrefab);
 		Prefab("HardCurrencyShopPanelHandler.CurrencyBtnPrefab", typeof(CurrencyButtonHandler));
 		Prefab("SoftCurrencyShopPanel.currencyBtnPrefab", typeof(CoinShopButtonHandler));
 		Prefab("CustomizationPanel.customizationButton", typeof(CustomizationButtonHandler));

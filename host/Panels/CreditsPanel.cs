@@ -1,0 +1,11 @@
+// The credits panel (opened from the settings): a way back.
+using UnityEngine;
+using static Build;
+
+public static partial class Scenes
+{
+	static partial void CreditsPanel(GameObject panel)
+	{
+		Btn(panel, "btnBack", panel.GetComponentsInParent<MenuNavigationManager>(true)[0].Back);
+	}
+}
