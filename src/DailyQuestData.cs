@@ -80,7 +80,7 @@ public class DailyQuestData
 				current = -1;
 				Check();
 				DailyQuestRewardChecker.SaveQuestData();
-				prefab.rew.text = string.Empty;
+				prefab.rew.loc_Text = string.Empty;
 				prefab.rew_type.sprite = DailyQuestHandler.Singleton.spriteComplete;
 				prefab.score.text = string.Empty;
 				UnityEngine.Object.Destroy(button);

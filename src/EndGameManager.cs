@@ -239,10 +239,12 @@ public class EndGameManager : MonoBehaviour
 		case GameType.Single:
 			actionQueue.Enqueue(SetupEndgameSingle);
 			text = "single";
+			DailyQuestRewardChecker.dailyQuests.IncrementRace("career");
 			break;
 		case GameType.Arena:
 			actionQueue.Enqueue(SetupEndgameArena);
 			text = "multiplayer";
+			DailyQuestRewardChecker.dailyQuests.IncrementRace("arena");
 			break;
 		}
 		actionQueue.Enqueue(RiderAnimWin);
@@ -256,6 +258,7 @@ public class EndGameManager : MonoBehaviour
 		if (RaceHub.PlayerWin)
 		{
 			VictorySFX.SetActive(value: true);
+			DailyQuestRewardChecker.dailyQuests.IncrementRace("win");
 		}
 		else
 		{

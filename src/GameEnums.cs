@@ -31,4 +31,4 @@ public enum DailyQuestState { active, complete, collected }
 /// <summary>
 /// Quest text templates: "_" splits the words, X is the objective and Y the quest's val_y.
 /// </summary>
-public enum DailyQuestCategory { Play_X_Y_races, Win_X_races }
+public enum DailyQuestCategory { Play_XY_races, Win_X_races }
