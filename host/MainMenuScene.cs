@@ -34,10 +34,11 @@ public static partial class Scenes
 		Btn(main, "btnUpgrade", handler.GotoUpgrade, "lbl_upgrade");
 		handler.spinAndWinBtn = Btn(main, "btnSpinAndWin", handler.GotoSpinAndWin, "lbl_spinandwin_title").gameObject;
 		Btn(main, "btnTrackTest", handler.GoToTrackTest);
-		var bar = Root("Barra", typeof(BarraHandler));
+		var bar = Root("Barra", typeof(BarraHandler), typeof(FxManager));
 		var settings = Panel(bar, "settingsPanel", false, typeof(SettingsManager));
 		bar.GetComponent<BarraHandler>().settingsPanel = settings;
 		SettingsPanel(settings);
+		CoinFx(bar);
 		var stage = Root("CrateStage", typeof(CrateStageHandler));
 		CrateStage(stage);
 		var tutorial = Root("Tutorial", typeof(TutorialManager));
@@ -56,6 +57,7 @@ public static partial class Scenes
 	static partial void TestRacePanel(GameObject panel);
 	static partial void CreditsPanel(GameObject panel);
 	static partial void SettingsPanel(GameObject panel);
+	static partial void CoinFx(GameObject bar);
 	static partial void SpinAndWinPanel(GameObject panel);
 	static partial void CrateStage(GameObject stage);
 	static partial void MenuTutorial(GameObject tutorial);

@@ -142,10 +142,11 @@ public static class Program
 		return sb.ToString();
 	}
 
-	/// <summary>Prints the object if it shows something (a text, a button, a slider, a bar) or holds something that does.</summary>
+	/// <summary>Prints the object if it shows something (a text, a button, a slider, a bar) or holds something that does; not
+	/// when scaled to nothing with no animation playing to grow it (a panel closed that way).</summary>
 	static void Show(Transform t, int depth, StringBuilder sb)
 	{
-		if (!t.gameObject.activeInHierarchy) return;
+		if (!t.gameObject.activeInHierarchy || t.localScale == Vector3.zero && t.GetComponent<Animation>()?.isPlaying != true) return;
 		string label = t.name;
 		bool shows = false;
 		var text = t.GetComponent<Text>();

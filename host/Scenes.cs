@@ -19,12 +19,12 @@ public static partial class Scenes
 
 		// Prefab fields: the component each prefab carries.
 		Prefab("BundlePackHandler.itemPrefab", typeof(BundlePackItem));
-		Prefab("CardShopPanel.cardBtnPrefab", typeof(CardShopButtonHandler));
+		Prefab("CardShopPanel.cardBtnPrefab", () => ShopRow<CardShopButtonHandler>("btnBuyCard", h => h.BuyCardClick));
 		Prefab("CareerMenuHandler.RaceMainPrefab", typeof(MainEventUIHandler));
-		Prefab("CrateShopPanel.currencyBtnPrefab", typeof(CrateShopButtonHandler));
+		Prefab("CrateShopPanel.currencyBtnPrefab", () => ShopRow<CrateShopButtonHandler>("btnBuyCrate", h => h.BuyClick));
 		Prefab("DailyQuestHandler.prefabDailyQuest", typeof(PrefabDailyQuest));
-		Prefab("HardCurrencyShopPanelHandler.CurrencyBtnPrefab", typeof(CurrencyButtonHandler));
-		Prefab("SoftCurrencyShopPanel.currencyBtnPrefab", typeof(CoinShopButtonHandler));
+		Prefab("HardCurrencyShopPanelHandler.CurrencyBtnPrefab", () => ShopRow<CurrencyButtonHandler>("btnBuyGems"));
+		Prefab("SoftCurrencyShopPanel.currencyBtnPrefab", () => ShopRow<CoinShopButtonHandler>("btnBuyCoins", h => h.BuyClick));
 		Prefab("CustomizationPanel.customizationButton", typeof(CustomizationButtonHandler));
 		Prefab("RaceMenuHandler.raceBtnPrefab", typeof(TrackButtonDebug));
 		Prefab("RewardTuplaHandler.rewardPrefab", typeof(Image));

@@ -96,7 +96,7 @@ public class AndroidStoreManager : AbstractStoreManager
 		}
 		else {
 			Debug.Log (" [VALIDATION] validation Error: " + results);
- 			FinishTransaction();
+ 			UM_InAppService.Client.FinishTransaction(m_transaction);
 			PurchaseErrorValidation ();
 
 		}

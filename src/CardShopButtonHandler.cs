@@ -88,10 +88,19 @@ public class CardShopButtonHandler : MonoBehaviour
 
     public void BuyCard()
     {
-        // Only the shortage case is handled here.
         if (!PlayerData.HasMoney(shopCard.currency, shopCard.Cost))
         {
             PopUpHandler.NotEnoughMoney(shopCard.currency, shopCard.Cost);
+        }
+        else
+        {
+            // Paid on the server first; the cards then join the owned ones and are saved.
+            PlayerData.UseCurrency(shopCard.Cost, shopCard.currency, "buy_card", () => {
+                Card card = Card.GetCard(shopCard.cardId);
+                card.v[(int)Card.INDEXES.QUANTITY] += shopCard.quantity;
+                card.LvlControl();
+                PlayfabManager.SavePlayerdataCards();
+            });
         }
     }
 }

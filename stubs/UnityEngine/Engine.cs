@@ -590,6 +590,8 @@ namespace UnityEngine
 				if (pair.Key is Component src && !(src is Transform)) CopyFields(src, (Component)pair.Value, map);
 			foreach (var pair in map.ToArray())
 				if (pair.Key is RectTransform srt) CopyFields(srt, (Component)pair.Value, map);
+			foreach (var pair in map.ToArray())
+				if (pair.Key is UI.Button sb) ((UI.Button)pair.Value).onClick.CopyPersistent(sb.onClick, map);
 
 			var t = clone.transform;
 			if (parent != null)

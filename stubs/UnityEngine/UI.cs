@@ -18,6 +18,13 @@ namespace UnityEngine.Events
 		protected readonly List<Delegate> m_Listeners = new List<Delegate>();
 		public int GetListenerCount() => m_Listeners.Count;
 		public void RemoveAllListeners() => m_Listeners.Clear();
+		/// <summary>Instantiate: the listeners that call a method of a part of the original (as the inspector saves them) call
+		/// it on the clone's part.</summary>
+		internal void CopyPersistent(UnityEventBase from, Dictionary<Object, Object> map)
+		{
+			foreach (var l in from.m_Listeners)
+				if (l.Target is Object o && map.TryGetValue(o, out var to)) m_Listeners.Add(Delegate.CreateDelegate(l.GetType(), to, l.Method));
+		}
 		protected void Call(params object[] args)
 		{
 			foreach (var l in m_Listeners.ToArray())
