@@ -207,12 +207,35 @@ namespace PlayFab
 			return items.Count > 0 ? items[items.Count - 1].id : "0";
 		}
 
+		static JsonObject Lootbox(string lootboxId) => Catalog("allitem").Where(i => i.ItemClass == "lootbox")
+			.Select(i => JsonWrapper.DeserializeObject<JsonObject>(i.CustomData)).FirstOrDefault(cd => cd["id"].ToString() == lootboxId);
+
+		/// <summary>A lootbox won in a race goes to the first free slot of user data "lootboxes" (the client's LootboxPlayerdata:
+		/// max, boxes; an empty slot is {}, 4 slots when there is no data yet), unlocking until now + its time_open seconds;
+		/// with every slot taken it is lost.</summary>
+		static void AddLootbox(Account a, string lootboxId)
+		{
+			var slots = a.Data.TryGetValue("lootboxes", out var s) && s != "" ? JsonWrapper.DeserializeObject<JsonObject>(s) : new JsonObject { ["max"] = 4L };
+			var boxes = slots.TryGetValue("boxes", out var b) && b is JsonArray list ? list : new JsonArray();
+			while (boxes.Count < N(slots, "max")) boxes.Add(new JsonObject());
+			int free = boxes.FindIndex(x => x is JsonObject o && o.Count == 0);
+			if (free < 0 || free >= N(slots, "max"))
+			{
+				Log("No free slot for lootbox " + lootboxId);
+				return;
+			}
+			boxes[free] = new JsonObject { ["ID"] = lootboxId, ["status"] = "1",
+				["dateEnd"] = DateTime.UtcNow.AddSeconds(N(Lootbox(lootboxId), "time_open")).ToString("o") };
+			slots["boxes"] = boxes;
+			a.Data["lootboxes"] = slots.ToString();
+			Log("Lootbox " + lootboxId + " in slot " + free);
+		}
+
 		/// <summary>The cards a lootbox of the "allitem" catalog drops: card_n draws from its obj weights.</summary>
 		static JsonArray Loot(string lootboxId)
 		{
 			var loot = new JsonArray();
-			var box = Catalog("allitem").Where(i => i.ItemClass == "lootbox").Select(i => JsonWrapper.DeserializeObject<JsonObject>(i.CustomData))
-				.FirstOrDefault(cd => cd["id"].ToString() == lootboxId);
+			var box = Lootbox(lootboxId);
 			if (box == null)
 			{
 				Log("No lootbox " + lootboxId);
@@ -531,7 +554,8 @@ namespace PlayFab
 			}
 		}
 
-		/// <summary>A career race ended: xp_w/xp_l; on a win rew_w in rew_w_cur, races_won, the career counters and loot_w.</summary>
+		/// <summary>A career race ended: xp_w/xp_l; on a win rew_w in rew_w_cur, races_won, the career counters and loot_w (to a
+		/// lootbox slot).</summary>
 		static JsonArray EndGame(Account a, string raceId, bool win)
 		{
 			string[] race = Table("race_list").Select(x => x.ToString().Split('@')).FirstOrDefault(f => f[0] == raceId);
@@ -559,14 +583,15 @@ namespace PlayFab
 				else if (int.Parse(race[15]) <= 0)
 					a.Stats["main_career_current_races_won"] = Stat(a, "main_career_current_races_won") + 1;
 				if (race[12] != "")
-					lootbox = race[12];
+					AddLootbox(a, lootbox = race[12]);
 			}
 			AddXp(a, rewxp);
 			return One("xp", xp, "rewxp", rewxp, "career_races_won", Stat(a, "career_races_won"), "main_career_races_won", Stat(a, "main_career_races_won"),
 				"main_career_current_races_won", Stat(a, "main_career_current_races_won"), "lootbox", lootbox);
 		}
 
-		/// <summary>An arena race ended: trophies from trophies_old, the arena they reach, xp, and on a win rew and a loot_w pick.</summary>
+		/// <summary>An arena race ended: trophies from trophies_old, the arena they reach, xp, and on a win rew and a loot_w pick (to
+		/// a lootbox slot).</summary>
 		static JsonArray EndGameMultiplayer(Account a, bool win, int trophiesOld)
 		{
 			var arenas = Table("multiplayer_arena").OfType<JsonObject>().OrderBy(o => N(o, "trophies_down")).ToList();
@@ -585,6 +610,7 @@ namespace PlayFab
 				Reward(a, arena["rew_cur"].ToString(), N(arena, "rew"));
 				Won(a, arena["id"].ToString());
 				lootbox = Pick(((JsonArray)arena["loot_w"]).Select(e => e.ToString().Split('#')).Select(e => (e[0], int.Parse(e[1]))).ToList());
+				AddLootbox(a, lootbox);
 			}
 			AddXp(a, rewxp);
 			return One("xp", xp, "rewxp", rewxp, "trophie", trophies, "lootbox", lootbox, "arena", a.Data["arena_id"]);
