@@ -57,7 +57,8 @@ public static class LootboxHandler
 	}
 
 	/// <summary>
-	/// Opens the box of a slot: at once when unlocked, else for its unlock price in its cost currency.
+	/// Opens the box of a slot: at once when unlocked (or its time has run out since the slots were loaded), else for its
+	/// unlock price in its cost currency.
 	/// </summary>
 	public static void OpenSlot(int index)
 	{
@@ -73,7 +74,7 @@ public static class LootboxHandler
 			Save();
 			OpenLootbox(id, Loot(id));
 		};
-		if (box.status == LootboxStatus.Unlocked)
+		if (box.status == LootboxStatus.Unlocked || DateTime.UtcNow > box.dateEnd)
 		{
 			open();
 			return;
