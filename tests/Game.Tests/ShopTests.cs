@@ -169,6 +169,8 @@ public class ShopTests : SessionTest
 		Assert.Equal((3000, 110), (PlayerData.Instance.curr1, PlayerData.Instance.curr2));
 		Assert.Contains(logs, l => l.Contains("bundlepacks_bought : #1"));
 		Assert.DoesNotContain(1, BundlePackHandler.Instance.packIds);
+		Run("click btnClose");
+		Assert.Equal(navPosition.main, MenuNavigationManager.Instance.CurrentPosition());
 		NoExceptions();
 	}
 
