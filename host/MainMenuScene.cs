@@ -35,10 +35,11 @@ public static partial class Scenes
 		handler.spinAndWinBtn = Btn(main, "btnSpinAndWin", handler.GotoSpinAndWin, "lbl_spinandwin_title").gameObject;
 		Btn(main, "btnTrackTest", handler.GoToTrackTest);
 		Child<MenuRotateAmbient>(main, "bikeDragArea").stage = bike;
-		var bar = Root("Barra", typeof(BarraHandler));
+		var bar = Root("Barra", typeof(BarraHandler), typeof(FxManager));
 		var settings = Panel(bar, "settingsPanel", false, typeof(SettingsManager));
 		bar.GetComponent<BarraHandler>().settingsPanel = settings;
 		SettingsPanel(settings);
+		CoinFx(bar);
 		var barra = bar.GetComponent<BarraHandler>();
 		Btn(bar, "btnGems", barra.HardClick);
 		Btn(bar, "btnCoins", barra.SoftClick);
@@ -48,13 +49,7 @@ public static partial class Scenes
 		var tutorial = Root("Tutorial", typeof(TutorialManager));
 		MenuTutorial(tutorial);
 		Wire(bike, menu, bar, stage, tutorial);
-		// The coins that fly to the top bar's balances when they grow.
-		var fx = bar.AddComponent<FxManager>();
-		fx.coins = new[] { Coin(CurrencyType.C1), Coin(CurrencyType.C2) };
-		fx.coinTargets = new[] { barra.coinLabel.transform, barra.gemLabel.transform };
 	}
-
-	static GameObject Coin(CurrencyType type) => MakePrefab("FxManager.coins." + type, () => Root("coin" + type, typeof(FxCoin)).GetComponent<FxCoin>().Set("currencyType", type).gameObject);
 
 	// The layout of each part, in host/Panels/ (a part with no layout there keeps what Build.Wire gives it).
 	static partial void MainPanel(GameObject panel);
@@ -67,6 +62,7 @@ public static partial class Scenes
 	static partial void TestRacePanel(GameObject panel);
 	static partial void CreditsPanel(GameObject panel);
 	static partial void SettingsPanel(GameObject panel);
+	static partial void CoinFx(GameObject bar);
 	static partial void SpinAndWinPanel(GameObject panel);
 	static partial void CrateStage(GameObject stage);
 	static partial void MenuTutorial(GameObject tutorial);
