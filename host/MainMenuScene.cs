@@ -1,6 +1,7 @@
 // The MainMenu scene: the hub with one panel per navPosition name (Panel_<name>), the top bar, the crate stage and
 // the tutorial. Each panel's own layout is in host/Panels/.
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -31,18 +32,23 @@ public static partial class Scenes
 		Btn(main, "btnShop", handler.GotoShop, "lbl_shop");
 		Btn(main, "btnBundles", handler.GotoBundles, "lbl_bundlepack");
 		Btn(main, "btnCustomize", handler.GotoPersonallizzazione, "lbl_customization");
-		Btn(main, "btnUpgrade", handler.GotoUpgrade, "lbl_upgrade");
+		handler.badgeUpgrade = Child(Btn(main, "btnUpgrade", handler.GotoUpgrade, "lbl_upgrade").gameObject, "badgeUpgrade");
+		handler.badgeText = Child<Text>(handler.badgeUpgrade, "badgeText");
 		handler.spinAndWinBtn = Btn(main, "btnSpinAndWin", handler.GotoSpinAndWin, "lbl_spinandwin_title").gameObject;
 		Btn(main, "btnTrackTest", handler.GoToTrackTest);
 		var bar = Root("Barra", typeof(BarraHandler));
 		var settings = Panel(bar, "settingsPanel", false, typeof(SettingsManager));
 		bar.GetComponent<BarraHandler>().settingsPanel = settings;
 		SettingsPanel(settings);
+		// The coins that fly to the balances when they rise, one prefab per currency in CurrencyType's order.
+		var fx = Child<FxManager>(bar, "Fx");
+		fx.coins = ((CurrencyType[])Enum.GetValues(typeof(CurrencyType))).Select(c => MakePrefab("FxManager.coin" + c, () => Child<FxCoin>(null, "coin" + c).Set("currencyType", c).gameObject)).ToArray();
 		var stage = Root("CrateStage", typeof(CrateStageHandler));
 		CrateStage(stage);
 		var tutorial = Root("Tutorial", typeof(TutorialManager));
 		MenuTutorial(tutorial);
 		Wire(bike, menu, bar, stage, tutorial);
+		fx.coinTargets = new[] { bar.GetComponent<BarraHandler>().coinLabel.transform, bar.GetComponent<BarraHandler>().gemLabel.transform };
 	}
 
 	// The layout of each part, in host/Panels/ (a part with no layout there keeps what Build.Wire gives it).
