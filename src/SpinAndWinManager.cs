@@ -232,12 +232,11 @@ public class SpinAndWinManager : Singleton<SpinAndWinManager>
 
                 break;
             case WheelType.spin_premium:
-                // The premium spin is deducted before PremiumSpin checks sp again. With exactly
-                // one spin, PremiumSpin sees 0 and resets instead of granting.
+                // As with free spins, the premium spin is spent locally after the request is sent.
                 if (PlayerData.OwnedMoney(CurrencyType.SP) > 0)
                 {
-                    PlayerData.Instance.sp -= 1;
                     PremiumSpin();
+                    PlayerData.Instance.sp -= 1;
                 }
                 else
                 {

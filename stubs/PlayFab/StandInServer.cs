@@ -20,6 +20,9 @@ namespace PlayFab
 		/// environment variable GAME_SERVER_LOGIN_503 is "1".</summary>
 		public static bool LoginUnavailable = Environment.GetEnvironmentVariable("GAME_SERVER_LOGIN_503") == "1";
 
+		/// <summary>For tests: the slot RewardSpinAndWin lands on; null, a random one.</summary>
+		public static int? SpinSlot;
+
 		/// <summary>For tests: an account with this custom id, set up as InitializeNewUser does, with this display name and
 		/// trophies (e.g. an opponent for leaderboards and matchmaking). Returns its PlayFabId.</summary>
 		public static string CreateAccount(string customId, string displayName, int trophies = 0)
@@ -604,7 +607,7 @@ namespace PlayFab
 			}
 			Credit(a, cur, -1);
 			var slots = Table(tableId);
-			var prize = (JsonObject)slots[s_Random.Next(slots.Count)];
+			var prize = (JsonObject)slots[SpinSlot ?? s_Random.Next(slots.Count)];
 			var loot = new JsonArray();
 			if (prize["currency"].ToString() != "")
 				Credit(a, prize["currency"].ToString(), Convert.ToInt32(prize["quantity"]));
