@@ -16,6 +16,7 @@ public static partial class Scenes
 		Engine.RegisterScene("Start", StartScene);
 		Engine.RegisterScene("StartLoading", StartLoadingScene);
 		Engine.RegisterScene("MainMenu", MainMenuScene);
+		Engine.RegisterScene("Showroom", ShowroomScene);
 
 		// Prefab fields: the component each prefab carries.
 		Prefab("BundlePackHandler.itemPrefab", typeof(BundlePackItem));
