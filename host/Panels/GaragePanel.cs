@@ -3,8 +3,10 @@
 // the card tiles fill; the stat rows in the order RefreshStats reads them (spd acc hnd grp frc rfx); save and reset.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static Build;
 
@@ -18,7 +20,7 @@ public static partial class Scenes
 		handler.bikePanel = GarageTab(panel, "Bike", handler.GotoBike, out handler.bikeBtn, BikeBuilder.Show.Bike, "ch", "ex", "hb", "hg", "se", "su");
 		handler.officialPanel = GarageTab(panel, "Official", handler.GotoOfficial, out handler.officialBtn, BikeBuilder.Show.BOTH, "or");
 		var statType = typeof(CustomizationPanelHandler).GetNestedType("StatGUI", BindingFlags.NonPublic);
-		var stats = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(statType));
+		var stats = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(statType));
 		foreach (var id in new[] { "spd", "acc", "hnd", "grp", "frc", "rfx" })
 		{
 			var row = Child(panel, "stat_" + id);
@@ -37,7 +39,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A tab button (its image and upgrade badge) and its panel with one category button per slot.</summary>
-	static CustomizationPanel GarageTab(GameObject panel, string name, UnityEngine.Events.UnityAction onClick, out Image tabImage, BikeBuilder.Show show, params string[] slots)
+	static CustomizationPanel GarageTab(GameObject panel, string name, UnityAction onClick, out Image tabImage, BikeBuilder.Show show, params string[] slots)
 	{
 		var tabButton = Btn(panel, "btn" + name, onClick);
 		tabImage = tabButton.gameObject.AddComponent<Image>();
