@@ -1,6 +1,7 @@
 // The MainMenu scene: the hub with one panel per navPosition name (Panel_<name>), the top bar, the crate stage and
 // the tutorial. Each panel's own layout is in host/Panels/.
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -31,7 +32,8 @@ public static partial class Scenes
 		Btn(main, "btnShop", handler.GotoShop, "lbl_shop");
 		Btn(main, "btnBundles", handler.GotoBundles, "lbl_bundlepack");
 		Btn(main, "btnCustomize", handler.GotoPersonallizzazione, "lbl_customization");
-		Btn(main, "btnUpgrade", handler.GotoUpgrade, "lbl_upgrade");
+		handler.badgeUpgrade = Child(Btn(main, "btnUpgrade", handler.GotoUpgrade, "lbl_upgrade").gameObject, "badgeUpgrade");
+		handler.badgeText = Child<Text>(handler.badgeUpgrade, "badgeText");
 		handler.spinAndWinBtn = Btn(main, "btnSpinAndWin", handler.GotoSpinAndWin, "lbl_spinandwin_title").gameObject;
 		Btn(main, "btnTrackTest", handler.GoToTrackTest);
 		Child<MenuRotateAmbient>(main, "bikeDragArea").stage = bike;

@@ -17,6 +17,7 @@ public static partial class Scenes
 		Engine.RegisterScene("StartLoading", StartLoadingScene);
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		RegisterRaceScenes();
+		Engine.RegisterScene("Showroom", ShowroomScene);
 
 		// Prefab fields: the component each prefab carries.
 		Prefab("BundlePackHandler.itemPrefab", typeof(BundlePackItem));

@@ -43,7 +43,8 @@ public class MainMenuTests : SessionTest
 		}
 
 		var camera = CameraManager.Instance;
-		camera.customizationPos0.position = new Vector3(4, 2, -3);
+		foreach (var viewpoint in new[] { camera.customizationPos0, camera.customizationPos1, camera.customizationPos2 })
+			viewpoint.position = new Vector3(4, 2, -3);
 		Run("click btnRace");
 		Run("call MainMenuHandler.GotoPersonallizzazione");
 		Engine.RunSeconds(5);
