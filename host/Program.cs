@@ -66,7 +66,7 @@ public static class Program
 		if (type == null) { output.WriteLine("no type " + typeName); return; }
 		string[] args = parts.Skip(1).ToArray();
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
-			.Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+			.Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional && p.ParameterType != typeof(PointerEventData)) <= args.Length && m.GetParameters().Length >= args.Length)
 			.OrderBy(m => Math.Abs(m.GetParameters().Length - args.Length)).FirstOrDefault();
 		if (method == null) { output.WriteLine("no method " + parts[0] + " taking " + args.Length + " argument(s)"); return; }
 		object target = null;

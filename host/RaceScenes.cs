@@ -184,9 +184,11 @@ public static partial class Scenes
 		var tutorial = Root("Tutorial", typeof(TutorialManager));
 		RaceTutorial(tutorial);
 		EndGameLayout(end);
+		ArenaUpLayout(end, arenaUp.GetComponent<ArenaUpHandler>());
 		Wire(bike, end.gameObject, lvlUp, arenaUp, stage, tutorial);
 	}
 
 	static partial void RaceTutorial(GameObject tutorial);
 	static partial void EndGameLayout(EndGameManager end);
+	static partial void ArenaUpLayout(EndGameManager end, ArenaUpHandler arenaUp);
 }

@@ -18,6 +18,7 @@ public static partial class Scenes
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		RegisterRaceScenes();
 		Engine.RegisterScene("Showroom", ShowroomScene);
+		RegisterMultiplayerScenes();
 
 		// Prefab fields: the component each prefab carries.
 		Prefab("BundlePackHandler.itemPrefab", typeof(BundlePackItem));
@@ -68,7 +69,7 @@ public static partial class Scenes
 
 		var managers = Root("Managers", typeof(DontDestroyonload), typeof(PlayfabManager), typeof(DataManager), typeof(GlobalStoreManager),
 			typeof(GlobalGooglePlayManager), typeof(AdvManager), typeof(LoadAssetBundles), typeof(PushNotificationManager), typeof(LocalNotificationManager),
-			typeof(ReferenceManager), typeof(FacebookManager));
+			typeof(ReferenceManager), typeof(FacebookManager), typeof(MultiplayerManager));
 		Child(managers, "DailyQuests", typeof(DailyQuestManager)).GetComponent<DailyQuestManager>().mainMenuSceneName = "MainMenu";
 		var audio = Child(managers, "Audio", typeof(AudioManager)).GetComponent<AudioManager>();
 		audio.MUSIC = Child(audio.gameObject, "MUSIC");
