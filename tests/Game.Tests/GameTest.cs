@@ -48,8 +48,11 @@ public abstract class SessionTest : GameTest
 
 	protected SessionTest()
 	{
-		// What a new process would start with: no cards owned, no menu panel asked for.
+		// What a new process would start with: no cards owned, no statistics, no results screen left half shown, no menu
+		// panel asked for.
 		Card.objectList = null;
+		PlayerData.StatsPlayfab = new Dictionary<string, int>();
+		typeof(EndGameManager).GetField("actionQueue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Queue<Action>());
 		NavigationDataManager.OverrideNavigation = false;
 		Scenes.Register();
 	}
