@@ -656,6 +656,7 @@ public class DataManager : MonoBehaviour {
     {
         JsonArray obj = JsonWrapper.DeserializeObject<JsonArray>(dict["multiplayer_arena"]);
         MultiplayerArenaData.objectList = new Dictionary<string, MultiplayerArenaData>();
+        MultiplayerArenaData.first = MultiplayerArenaData.last = null;
         for (int i = 0; i < obj.Count; i++)
         {
             var jsonObj = obj[i] as JsonObject;
@@ -672,9 +673,8 @@ public class DataManager : MonoBehaviour {
             }
 
             MultiplayerArenaData.objectList.Add(d.id, d);
-            // first tracks the lowest trophies_down and last the highest trophies_up. Neither is
-            // reset before the loop, so values from an earlier call still take part in the
-            // comparison.
+            // first tracks the lowest trophies_down and last the highest trophies_up, both reset
+            // above, since a restart parses the arenas again.
             if (MultiplayerArenaData.first == null || d.trophies_down < MultiplayerArenaData.first.trophies_down)
                 MultiplayerArenaData.first = d;
 
