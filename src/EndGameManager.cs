@@ -584,6 +584,7 @@ public class EndGameManager : MonoBehaviour
 				{
 					PlayerData.Instance.racesWon.Add(RaceHub.Race.id);
 					rewCur = RaceHub.RaceList.rew_w;
+					rewCurType = RaceHub.RaceList.rew_w_cur;
 				}
 				UpdateStats("careerVictory", PlayerData.careerVictory + 1);
 			}
