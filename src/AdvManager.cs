@@ -249,8 +249,8 @@ public class AdvManager : MonoBehaviour {
         
     }
     /// <summary>
-    /// A close after a reward finds callbackVideoNotWatched still set, so the not-watched action
-    /// can run after the watched one; callers should expect both.
+    /// A close before the reward runs the not-watched action; a rewarded video has already
+    /// dropped it.
     /// </summary>
     void HandleRewardBasedVideoClosedFunc()
     {
@@ -284,6 +284,7 @@ public class AdvManager : MonoBehaviour {
         {
             callbackVideoWatched();
             callbackVideoWatched = null;
+            callbackVideoNotWatched = null;
         }
         else
             LoadingManager.Set(false);
