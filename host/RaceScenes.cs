@@ -178,6 +178,7 @@ public static partial class Scenes
 		end.btnNextPanel = Btn(end.gameObject, "btnNextPanel", end.NextPanel, "lbl_next");
 		end.btnMainMenu = Btn(end.gameObject, "btnMainMenu", end.GoToMainMenu, "lbl_main_menu");
 		var lvlUp = Root("LvlUp", typeof(LvlUpHandler));
+		LvlUpLayout(lvlUp);
 		var arenaUp = Root("ArenaUp", typeof(ArenaUpHandler));
 		var stage = Root("CrateStage", typeof(CrateStageHandler));
 		CrateStage(stage);

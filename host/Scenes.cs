@@ -62,7 +62,7 @@ public static partial class Scenes
 		Child(loading, "LoadingOverlay");
 		Child(canvas, "PopUp", typeof(PopUpHandler));
 		Child(canvas, "PopUpError", typeof(PopUpErrorHandler));
-		Child(canvas, "PushPopUp", typeof(PushPopUpManager));
+		PushPopUp(Child(canvas, "PushPopUp", typeof(PushPopUpManager)));
 		Child(canvas, "Badge", typeof(BadgeEffectHandler));
 		Child(canvas, "Flash", typeof(UiFlash));
 
