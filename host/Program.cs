@@ -1,6 +1,6 @@
 // The start: plays Unity's part for the game. Registers the scenes, loads "Start" as the player's first scene, then
 // runs frames and reads typed commands from standard input, one per line:
-//   call Type.Method [args]   a public method of the live component of that type, or a static one
+//   call Type.Method [args]   a public method of the live component of that type, or a static one; a pointer event may be left out
 //   click NAME[#n]            the n-th active Button named NAME fires onClick; with no such button, a tap on NAME
 //   wait SECONDS              runs frames of game time, 50 a second
 //   show [NAME]               prints the loaded scene's active objects with the texts they display
@@ -66,7 +66,7 @@ public static class Program
 		if (type == null) { output.WriteLine("no type " + typeName); return; }
 		string[] args = parts.Skip(1).ToArray();
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
-			.Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+			.Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional && p.ParameterType != typeof(PointerEventData)) <= args.Length && m.GetParameters().Length >= args.Length)
 			.OrderBy(m => Math.Abs(m.GetParameters().Length - args.Length)).FirstOrDefault();
 		if (method == null) { output.WriteLine("no method " + parts[0] + " taking " + args.Length + " argument(s)"); return; }
 		object target = null;
