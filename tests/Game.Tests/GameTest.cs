@@ -48,9 +48,11 @@ public abstract class SessionTest : GameTest
 
 	protected SessionTest()
 	{
-		// What a new process would start with: no cards owned, no menu panel asked for.
+		// What a new process would start with: no cards owned, no statistics, no menu panel asked for, no end-screen panel waiting.
 		Card.objectList = null;
+		PlayerData.StatsPlayfab = new Dictionary<string, int>();
 		NavigationDataManager.OverrideNavigation = false;
+		typeof(EndGameManager).GetField("actionQueue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Queue<Action>());
 		Scenes.Register();
 	}
 

@@ -27,7 +27,7 @@ public class RaceTests : SessionTest
 	}
 
 	/// <summary>At the next kicker's lip, leans (back: -1, forward: 1) until the bike has turned a whole flip.</summary>
-	static void Flip(float lean)
+	internal static void Flip(float lean)
 	{
 		var bike = BikeController.player;
 		Assert.True(Engine.RunUntil(() => Mathf.Repeat(bike.transform.position.x, 96) > 40 && Mathf.Repeat(bike.transform.position.x, 96) < 45, 30));
