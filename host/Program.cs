@@ -1,6 +1,6 @@
 // The start: plays Unity's part for the game. Registers the scenes, loads "Start" as the player's first scene, then
 // runs frames and reads typed commands from standard input, one per line:
-//   call Type.Method [args]   a public method of the live component of that type, or a static one
+//   call Type.Method [args]   a public method of the live component of that type, or a static one; a pointer event may be left out
 //   click NAME[#n]            the n-th active Button named NAME fires onClick; with no such button, a tap on NAME
 //   wait SECONDS              runs frames of game time, 50 a second
 //   show [NAME]               prints the loaded scene's active objects with the texts they display

@@ -52,8 +52,8 @@ public abstract class SessionTest : GameTest
 		// panel asked for.
 		Card.objectList = null;
 		PlayerData.StatsPlayfab = new Dictionary<string, int>();
-		typeof(EndGameManager).GetField("actionQueue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Queue<Action>());
 		NavigationDataManager.OverrideNavigation = false;
+		typeof(EndGameManager).GetField("actionQueue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Queue<Action>());
 		Scenes.Register();
 	}
 
