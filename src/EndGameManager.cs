@@ -641,6 +641,7 @@ public class EndGameManager : MonoBehaviour
 				{
 					PlayerData.Instance.racesWon.Add(PlayerData.Arena.id);
 					rewCur = PlayerData.Arena.rew;
+					rewCurType = PlayerData.Arena.rew_cur;
 				}
 				UpdateStats("multyVictory", PlayerData.multyVictory + 1);
 				UpdateStats("multyVictoryCons", PlayerData.multyVictoryCons + 1);
