@@ -41,7 +41,8 @@ public class RaceTests : SessionTest
 			return turned > 330;
 		}, 6);
 		Input(BikeController.inputRot, 0);
-		Engine.RunSeconds(3);
+		Engine.RunUntil(() => bike.transform.position.y < 0.05f, 5);
+		Engine.RunSeconds(0.2f);
 	}
 
 	[Fact]
@@ -74,6 +75,7 @@ public class RaceTests : SessionTest
 	[InlineData("3", 1f, true)]
 	[InlineData("3", 0.6f, false)]
 	[InlineData("4", 1f, true)]
+	[InlineData("6", 1f, false)]
 	public void EachRaceTypeIsWonOrLostByTheThrottle(string raceId, float throttle, bool win)
 	{
 		EnterRace(raceId);
@@ -100,10 +102,15 @@ public class RaceTests : SessionTest
 		Input(BikeController.inputAcc, 1);
 		Flip(-1);
 		Assert.Equal(1, BikeController.player.gameStats[PlayerData.statsPlayfab_BF]);
+		Input(BikeController.inputRot, -1);
+		Engine.RunSeconds(1.8f);
+		Input(BikeController.inputRot, 0);
+		Engine.RunSeconds(1.2f);
+		Assert.True(BikeController.player.gameStats[PlayerData.statsPlayfab_TW] >= 100);
 		Flip(1);
 		Assert.Equal(1, BikeController.player.gameStats[PlayerData.statsPlayfab_FF]);
 		Assert.True(RideToEnd(1));
-		Assert.False(RaceHub.PlayerWin);
+		Assert.True(RaceHub.PlayerWin);
 	}
 
 	[Fact]
