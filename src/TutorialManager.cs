@@ -179,7 +179,7 @@ public class TutorialManager : MonoBehaviour
 
     /// <summary>
     /// Returns -1 when no race-load step lies at or before index, or when a race-end step comes
-    /// after the one found.
+    /// after the one found and before index.
     /// </summary>
     public int GetPreviuousRaceLoad(int index)
     {
@@ -191,7 +191,7 @@ public class TutorialManager : MonoBehaviour
                 currentIndex = i;
             }
         }
-        for (int i = index; i >= 0; i--)
+        for (int i = index - 1; i >= 0; i--)
         {
             if (tutorials[i] is TutorialRaceEnd && i > currentIndex)
             {

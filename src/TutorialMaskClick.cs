@@ -10,7 +10,7 @@ public class TutorialMaskClick : Tutorial
 
     private void Start()
     {
-        maskBtns = mask.GetComponentsInChildren<Button>();
+        maskBtns = mask.GetComponentsInChildren<Button>(true);
         for (int i = 0; i < maskBtns.Length; i++)
         {
             maskBtns[i].onClick.AddListener(() => { pressingOnMask = true; });
