@@ -1,5 +1,5 @@
-// The MainMenu scene: the hub with one panel per navPosition name (Panel_<name>), the top bar, the crate stage and
-// the tutorial. Each panel's own layout is in host/Panels/.
+// The MainMenu scene: the hub with one panel per navPosition name (Panel_<name>), the top bar and the crate stage.
+// Each panel's own layout is in host/Panels/.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -48,9 +48,7 @@ public static partial class Scenes
 		Btn(bar, "btnSettings", barra.GotoSettings);
 		var stage = Root("CrateStage", typeof(CrateStageHandler));
 		CrateStage(stage);
-		var tutorial = Root("Tutorial", typeof(TutorialManager));
-		MenuTutorial(tutorial);
-		Wire(bike, menu, bar, stage, tutorial);
+		Wire(bike, menu, bar, stage);
 	}
 
 	// The layout of each part, in host/Panels/ (a part with no layout there keeps what Build.Wire gives it).
@@ -67,5 +65,4 @@ public static partial class Scenes
 	static partial void CoinFx(GameObject bar);
 	static partial void SpinAndWinPanel(GameObject panel);
 	static partial void CrateStage(GameObject stage);
-	static partial void MenuTutorial(GameObject tutorial);
 }

@@ -146,9 +146,7 @@ public static partial class Scenes
 		Child(timers, "TimerPlayer", typeof(UITimerHandler));
 		Child(timers, "TimerOpp", typeof(UITimerHandler));
 		foreach (Transform t in timers.transform) Child<Text>(t.gameObject, "time");
-		var tutorial = Root("Tutorial", typeof(TutorialManager));
-		RaceTutorial(tutorial);
-		Wire(hub.gameObject, player.gameObject, opponent.gameObject, hud.gameObject, camera.gameObject, timers, tutorial);
+		Wire(hub.gameObject, player.gameObject, opponent.gameObject, hud.gameObject, camera.gameObject, timers);
 	}
 
 	/// <summary>A HUD control: held down it sends its value under its input name, released it sends 0.</summary>
@@ -181,12 +179,9 @@ public static partial class Scenes
 		var arenaUp = Root("ArenaUp", typeof(ArenaUpHandler));
 		var stage = Root("CrateStage", typeof(CrateStageHandler));
 		CrateStage(stage);
-		var tutorial = Root("Tutorial", typeof(TutorialManager));
-		RaceTutorial(tutorial);
 		EndGameLayout(end);
-		Wire(bike, end.gameObject, lvlUp, arenaUp, stage, tutorial);
+		Wire(bike, end.gameObject, lvlUp, arenaUp, stage);
 	}
 
-	static partial void RaceTutorial(GameObject tutorial);
 	static partial void EndGameLayout(EndGameManager end);
 }

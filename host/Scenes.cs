@@ -54,7 +54,7 @@ public static partial class Scenes
 		return go;
 	}
 
-	/// <summary>Start: the persistent managers and canvas, and the login screen.</summary>
+	/// <summary>Start: the persistent managers and canvas (with the tutorial), and the login screen.</summary>
 	static void StartScene()
 	{
 		var canvas = Root("Canvas", typeof(CanvasDontDestroyOnLoad));
@@ -65,6 +65,7 @@ public static partial class Scenes
 		Child(canvas, "PushPopUp", typeof(PushPopUpManager));
 		Child(canvas, "Badge", typeof(BadgeEffectHandler));
 		Child(canvas, "Flash", typeof(UiFlash));
+		TutorialSteps(Child(canvas, "Tutorial", typeof(TutorialManager)));
 
 		var managers = Root("Managers", typeof(DontDestroyonload), typeof(PlayfabManager), typeof(DataManager), typeof(GlobalStoreManager),
 			typeof(GlobalGooglePlayManager), typeof(AdvManager), typeof(LoadAssetBundles), typeof(PushNotificationManager), typeof(LocalNotificationManager),
@@ -96,4 +97,5 @@ public static partial class Scenes
 		Wire(root);
 	}
 
+	static partial void TutorialSteps(GameObject tutorial);
 }

@@ -48,16 +48,29 @@ public abstract class SessionTest : GameTest
 
 	protected SessionTest()
 	{
-		// What a new process would start with: no cards owned, no menu panel asked for.
+		// What a new process would start with: no cards owned, no statistics, no results panels queued, no menu panel asked for.
 		Card.objectList = null;
+		PlayerData.StatsPlayfab = new Dictionary<string, int>();
+		typeof(EndGameManager).GetField("actionQueue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Queue<Action>());
 		NavigationDataManager.OverrideNavigation = false;
 		Scenes.Register();
 	}
 
 	protected static string SceneName => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
+	/// <summary>Where the guest's `tutorial` statistic stands when a session's first main menu opens, as for a player who
+	/// went that far before: by default past the last step (the tutorial done); null leaves the server's (a new player's 0).</summary>
+	protected int? tutorialStep = int.MaxValue;
+
 	protected void Boot()
 	{
+		bool set = false;
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+		{
+			if (set || scene.name != "MainMenu" || tutorialStep == null) return;
+			set = true;
+			PlayerData.SetStatistic("tutorial", Math.Min(tutorialStep.Value, TutorialManager.Instance.tutorials.Count));
+		};
 		Engine.Boot("Start");
 		Engine.Frame();
 	}
