@@ -55,7 +55,7 @@ public static partial class Scenes
 		return go;
 	}
 
-	/// <summary>Start: the persistent managers and canvas, and the login screen.</summary>
+	/// <summary>Start: the persistent managers and canvas (with the tutorial), and the login screen.</summary>
 	static void StartScene()
 	{
 		var canvas = Root("Canvas", typeof(CanvasDontDestroyOnLoad));
@@ -66,6 +66,7 @@ public static partial class Scenes
 		PushPopUp(Child(canvas, "PushPopUp", typeof(PushPopUpManager)));
 		Child(canvas, "Badge", typeof(BadgeEffectHandler));
 		Child(canvas, "Flash", typeof(UiFlash));
+		TutorialSteps(Child(canvas, "Tutorial", typeof(TutorialManager)));
 
 		var managers = Root("Managers", typeof(DontDestroyonload), typeof(PlayfabManager), typeof(DataManager), typeof(GlobalStoreManager),
 			typeof(GlobalGooglePlayManager), typeof(AdvManager), typeof(LoadAssetBundles), typeof(PushNotificationManager), typeof(LocalNotificationManager),
@@ -97,4 +98,5 @@ public static partial class Scenes
 		Wire(root);
 	}
 
+	static partial void TutorialSteps(GameObject tutorial);
 }

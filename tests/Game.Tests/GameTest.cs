@@ -59,8 +59,19 @@ public abstract class SessionTest : GameTest
 
 	protected static string SceneName => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
+	/// <summary>Where the guest's `tutorial` statistic stands when a session's first main menu opens, as for a player who
+	/// went that far before: by default past the last step (the tutorial done); null leaves the server's (a new player's 0).</summary>
+	protected int? tutorialStep = int.MaxValue;
+
 	protected void Boot()
 	{
+		bool set = false;
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+		{
+			if (set || scene.name != "MainMenu" || tutorialStep == null) return;
+			set = true;
+			PlayerData.SetStatistic("tutorial", Math.Min(tutorialStep.Value, TutorialManager.Instance.tutorials.Count));
+		};
 		Engine.Boot("Start");
 		Engine.Frame();
 	}
