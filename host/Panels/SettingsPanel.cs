@@ -1,4 +1,4 @@
-// The settings panel (child of the top bar, opened by its btnSettings): the music, sound and controls toggles are
+// The settings panel (child of the top bar, opened by its btnSettings, which host/MainMenuScene.cs adds): the music, sound and controls toggles are
 // buttons showing their state's sprite, the Facebook link / log-out and achievements buttons, credits and back; the
 // statistics labels are left to Build.Wire, the XP bar is a filled image.
 using UnityEngine;
@@ -10,7 +10,6 @@ public static partial class Scenes
 	static partial void SettingsPanel(GameObject panel)
 	{
 		var settings = panel.GetComponent<SettingsManager>();
-		Btn(panel.transform.parent.gameObject, "btnSettings", panel.transform.parent.GetComponent<BarraHandler>().GotoSettings);
 		settings.musicGUI = Btn(panel, "btnMusic", settings.MusicClick).gameObject.AddComponent<Image>();
 		settings.sfxGUI = Btn(panel, "btnSfx", settings.SfxClick).gameObject.AddComponent<Image>();
 		var controls = Btn(panel, "btnControls", settings.ControlClick).gameObject;
