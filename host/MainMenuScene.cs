@@ -49,6 +49,7 @@ public static partial class Scenes
 		var stage = Root("CrateStage", typeof(CrateStageHandler));
 		CrateStage(stage);
 		Wire(bike, menu, bar, stage);
+		DeveloperTools();
 	}
 
 	// The layout of each part, in host/Panels/ (a part with no layout there keeps what Build.Wire gives it).

@@ -7,11 +7,13 @@ using Xunit;
 
 public class DeveloperScreenTests : SessionTest
 {
-	void OpenShowroom()
+	[Fact]
+	public void TheShowroomButtonLoadsTheEmptyShowroomScene()
 	{
 		LoginAsGuest();
 		Run("call MainMenuHandler.GoToShowroom");
 		Assert.True(Engine.RunUntil(() => SceneName == "Showroom", 5), "the showroom did not open");
+		Assert.Empty(UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects());
 	}
 
 	public override void Dispose()
@@ -21,9 +23,9 @@ public class DeveloperScreenTests : SessionTest
 	}
 
 	[Fact]
-	public void TheShowroomShootsOnePngOfTheScreenPerCameraNumberedAcrossCalls()
+	public void TheScreenshotToolShootsOnePngOfTheScreenPerCameraNumberedAcrossCalls()
 	{
-		OpenShowroom();
+		LoginAsGuest();
 		var shots = Find<makeScreenshots>();
 		shots.bike.SetActive(false);
 		shots.bike_onscreen = false;
@@ -64,7 +66,7 @@ public class DeveloperScreenTests : SessionTest
 	public void TheStoragePermissionPanelShowsUntilGranted_TheGalleryOpensOnlyThen()
 	{
 		AndroidPermissionsManager.Granted.Clear();
-		OpenShowroom();
+		LoginAsGuest();
 		var check = Find<MyPermissionCheck>();
 
 		Run("click btnBrowse");
