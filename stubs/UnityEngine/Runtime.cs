@@ -62,22 +62,21 @@ namespace UnityEngine
 		public TouchPhase phase;
 	}
 
-	/// <summary>Input as the host sets it: SetMouseButton and PressKey hold for the next frame.</summary>
+	/// <summary>Input as the host sets it: the mouse buttons (SetMouseButton); no keyboard.</summary>
 	public static class Input
 	{
 		static readonly HashSet<int> s_Held = new HashSet<int>(), s_Down = new HashSet<int>(), s_Up = new HashSet<int>();
-		static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; set; }
 		public static bool multiTouchEnabled { get; set; }
 		public static int touchCount => 0;
 		public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 		public static bool anyKey => s_Held.Count > 0;
-		public static bool anyKeyDown => s_Down.Count > 0 || s_KeysDown.Count > 0;
+		public static bool anyKeyDown => s_Down.Count > 0;
 		public static bool GetMouseButton(int button) => s_Held.Contains(button);
 		public static bool GetMouseButtonDown(int button) => s_Down.Contains(button);
 		public static bool GetMouseButtonUp(int button) => s_Up.Contains(button);
-		public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-		public static bool GetKey(KeyCode key) => s_KeysDown.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => false;
+		public static bool GetKey(KeyCode key) => false;
 		public static bool GetKeyUp(KeyCode key) => false;
 		public static float GetAxis(string axis) => 0f;
 		public static bool GetButtonDown(string button) => false;
@@ -88,9 +87,7 @@ namespace UnityEngine
 			if (pressed && s_Held.Add(button)) s_Down.Add(button);
 			if (!pressed && s_Held.Remove(button)) s_Up.Add(button);
 		}
-		/// <summary>Host side: a key pressed for one frame.</summary>
-		public static void PressKey(KeyCode key) => s_KeysDown.Add(key);
-		internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); s_KeysDown.Clear(); }
+		internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
 		internal static void Reset() { s_Held.Clear(); EndFrame(); mousePosition = Vector3.zero; }
 	}
 

@@ -18,7 +18,6 @@ namespace UnityEngine.Events
 		protected readonly List<Delegate> m_Listeners = new List<Delegate>();
 		readonly List<(Object target, System.Reflection.MethodInfo method)> m_Persistent = new List<(Object, System.Reflection.MethodInfo)>();
 		public int GetListenerCount() => m_Listeners.Count;
-		public int GetPersistentEventCount() => m_Persistent.Count;
 		public void RemoveAllListeners() => m_Listeners.Clear();
 
 		/// <summary>A listener as a scene file saves it (what the inspector wires): kept by Instantiate, its target
