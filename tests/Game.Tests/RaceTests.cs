@@ -11,6 +11,12 @@ public class RaceTests : SessionTest
 	{
 		LoginAsGuest();
 		RaceHub.LoadRace(raceId, type);
+		TapIntoRace();
+	}
+
+	/// <summary>From a race just asked for: taps through its loading screen and waits for the rider at the gate.</summary>
+	void TapIntoRace()
+	{
 		Assert.True(Engine.RunUntil(() => SceneName == "SceneLoading", 5));
 		Engine.RunSeconds(3);
 		Run("click screen");
@@ -54,10 +60,7 @@ public class RaceTests : SessionTest
 		var career = Find<CareerMenuHandler>();
 		int slot = career.eventRaceBtnList.FindIndex(b => b.raceName.text == RaceList.objectList["1"].DisplayNameLocalized());
 		career.eventRaceBtnList[slot].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-		Assert.True(Engine.RunUntil(() => SceneName == "SceneLoading", 5));
-		Engine.RunSeconds(3);
-		Run("click screen");
-		Assert.True(Engine.RunUntil(() => SceneName == "Core" && !BikeController.player.initialRagdoll, 10));
+		TapIntoRace();
 
 		Assert.True(RideToEnd(1));
 		Assert.True(RaceHub.PlayerWin);
@@ -153,11 +156,8 @@ public class RaceTests : SessionTest
 		Engine.RunSeconds(1);
 		string[] sideRaces = Enumerable.Range(0, 4).Select(i => PlayerPrefs.GetString("career_race_" + i)).ToArray();
 		Run("click btnMainEvent");
-		Assert.True(Engine.RunUntil(() => SceneName == "SceneLoading", 5));
+		TapIntoRace();
 		Assert.Equal("m1", RaceHub.raceId);
-		Engine.RunSeconds(3);
-		Run("click screen");
-		Assert.True(Engine.RunUntil(() => SceneName == "Core" && !BikeController.player.initialRagdoll, 10));
 		Assert.True(RideToEnd(1));
 		Assert.True(RaceHub.PlayerWin);
 		Assert.True(Engine.RunUntil(() => SceneName == "EndGame", 5));
