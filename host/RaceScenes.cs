@@ -33,6 +33,7 @@ public static partial class Scenes
 		track.GetComponent<TrackRepeater>().trackLenght = 96;
 		Child<MeshRenderer>(track, "Mesh");
 		Child<EdgeCollider2D>(track, "Ground").points = TrackGround;
+		Wire(track);
 		return track;
 	}
 

@@ -54,6 +54,18 @@ public class EndGameTests : SessionTest
 	}
 
 	[Fact]
+	public void AWonDistanceRaceWithNoLapsReachesTheResultsWithItsReward()
+	{
+		Enter("3");
+		Finish();
+		Assert.Contains("textWin \"Victory!\"", Program.Show("pnlEndGame"));
+		NextPanel();
+		Assert.Contains("pnlRewTxt \"+ 150\"", Program.Show("pnlReward"));
+		Assert.Equal(1150, PlayerData.Instance.curr1);
+		NoErrors();
+	}
+
+	[Fact]
 	public void AFlipInTheRaceIsSavedAndShownOnTheRecordsPanelWithTheNewRecordBadge()
 	{
 		Enter("2");
