@@ -5,7 +5,5 @@ public class ConstantsHolder
 	/// </summary>
 	public static class GameTags
 	{
-		public const string Player = "Player";
-		public const string Untagged = "Untagged";
 	}
 }

@@ -56,7 +56,6 @@ public class DailyQuestRewardChecker : MonoBehaviour
 					activeQuests[i] = int.Parse(array2[0]);
 					dailyQuests[activeQuests[i]].current = int.Parse(array2[1]);
 				}
-				ShowQuests();
 				return;
 			}
 		}
@@ -87,18 +86,6 @@ public class DailyQuestRewardChecker : MonoBehaviour
 		dailyQuestDate = DateTime.Now;
 		SaveQuestData();
 		dailyQuests.CheckAll();
-		ShowQuests();
-	}
-
-	/// <summary>
-	/// The quests panel, open before the quests arrived, shows them now.
-	/// </summary>
-	static void ShowQuests()
-	{
-		if (DailyQuestHandler.Singleton && DailyQuestHandler.Singleton.isActiveAndEnabled)
-		{
-			DailyQuestHandler.Singleton.PopulateDailyQuests();
-		}
 	}
 	
 	public static void SaveQuestData()
@@ -118,10 +105,6 @@ public class DailyQuestRewardChecker : MonoBehaviour
 	
 	public static DailyQuestData[] GetDailyQuests()
 	{
-		if (activeQuests == null)
-		{
-			return new DailyQuestData[0];
-		}
 		DailyQuestData[] array = new DailyQuestData[activeQuests.Length];
 		for (int i = 0; i < activeQuests.Length; i++)
 		{

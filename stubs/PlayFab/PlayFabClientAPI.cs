@@ -17,7 +17,7 @@ namespace PlayFab
 	{
 		Success = 0, Unknown = 1, InvalidParams = 1000, AccountNotFound = 1001, LinkedAccountAlreadyClaimed = 1012,
 		AccountNotLinked = 1014, InvalidReceipt = 1021, ItemNotFound = 1040, InvalidVirtualCurrency = 1044, InsufficientFunds = 1050,
-		NotAuthenticated = 1074, ServiceUnavailable = 1123, CloudScriptNotFound = 1217,
+		NotAuthenticated = 1074, APINotEnabledForGameClientAccess = 1082, ServiceUnavailable = 1123, CloudScriptNotFound = 1217,
 	}
 
 	public class PlayFabError
@@ -64,7 +64,7 @@ namespace PlayFab
 		public static void GetPlayerStatistics(GetPlayerStatisticsRequest request, Action<GetPlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) => Call(request, resultCallback, errorCallback, StandInServer.GetPlayerStatistics);
 		public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) => Call(request, resultCallback, errorCallback, StandInServer.GetUserInventory);
 		public static void SubtractUserVirtualCurrency(SubtractUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) => Call(request, resultCallback, errorCallback, r => StandInServer.ModifyCurrency(r.VirtualCurrency, -r.Amount));
-		public static void AddUserVirtualCurrency(AddUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) => Call(request, resultCallback, errorCallback, r => StandInServer.ModifyCurrency(r.VirtualCurrency, r.Amount));
+		public static void AddUserVirtualCurrency(AddUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) => Call(request, resultCallback, errorCallback, StandInServer.AddUserVirtualCurrency);
 		public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request, Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) => Call(request, resultCallback, errorCallback, StandInServer.UpdateUserTitleDisplayName);
 		public static void UpdateAvatarUrl(UpdateAvatarUrlRequest request, Action<EmptyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) => Call(request, resultCallback, errorCallback, StandInServer.UpdateAvatarUrl);
 		public static void LinkFacebookAccount(LinkFacebookAccountRequest request, Action<LinkFacebookAccountResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) => Call(request, resultCallback, errorCallback, StandInServer.LinkFacebookAccount);

@@ -35,6 +35,13 @@ namespace PlayFab
 			return a.Id;
 		}
 
+		/// <summary>For tests: credits the logged-in player this much currency, as the title's own server may.</summary>
+		public static void Grant(string currency, int amount)
+		{
+			Credit(Me, currency, amount);
+			Save();
+		}
+
 		internal class Failure : Exception
 		{
 			public readonly PlayFabError Error;
@@ -329,6 +336,10 @@ namespace PlayFab
 			return new ModifyUserVirtualCurrencyResult { Balance = balance, BalanceChange = change };
 		}
 
+		/// <summary>The title lets no game client add currency (a title's default).</summary>
+		internal static ModifyUserVirtualCurrencyResult AddUserVirtualCurrency(AddUserVirtualCurrencyRequest r) =>
+			throw new Failure(403, PlayFabErrorCode.APINotEnabledForGameClientAccess, "Clients may not add virtual currency");
+
 		internal static UpdateUserTitleDisplayNameResult UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest r)
 		{
 			Me.DisplayName = r.DisplayName;
@@ -531,6 +542,8 @@ namespace PlayFab
 						result = Spin(a, S("tableId"));
 						break;
 					case "useCurrencies":
+						if (I("value") < 0)
+							throw new Failure(400, PlayFabErrorCode.InvalidParams, "useCurrencies spends, it does not credit: " + I("value"));
 						Log("Spent for " + S("eventName"));
 						result = One("Balance", Credit(a, S("currency"), -I("value")));
 						break;

@@ -49,7 +49,7 @@ public class DeveloperScreenTests : SessionTest
 	public void ResetUserWipesTheAccountAndThePrefsAndQuits_TheNextStartIsANewPlayer()
 	{
 		LoginAsGuest();
-		PlayFabClientAPI.AddUserVirtualCurrency(new AddUserVirtualCurrencyRequest { VirtualCurrency = "C2", Amount = 100 }, null, null);
+		StandInServer.Grant("C2", 100);
 		Engine.RunSeconds(1);
 
 		Run("call MainMenuHandler.ResetUser");

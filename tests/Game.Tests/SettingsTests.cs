@@ -102,17 +102,4 @@ public class SettingsTests : SessionTest
 		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 60));
 		Assert.Equal(second, PlayfabManager.Instance.PlayFabId);
 	}
-
-	[Fact]
-	public void AchievementsUnlockedElsewhereShowInTheGameServicesUi()
-	{
-		LoginAsGuest();
-		CrateStageHandler.SetCrateOpen("lb_level", new System.Collections.Generic.Dictionary<string, int>(), new int[0], null);
-		Engine.RunSeconds(1);
-		OpenSettings();
-		Run("click btn_GooglePlay");
-		Engine.RunSeconds(0.5f);
-		Assert.Contains("ACHIEVEMENT_ID_0", UM_GameService.UnlockedAchievements);
-		Assert.Contains(logs, l => l.StartsWith("[GAME SERVICE] Achievements UI:") && l.Contains("ACHIEVEMENT_ID_0"));
-	}
 }

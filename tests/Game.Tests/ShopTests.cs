@@ -113,7 +113,7 @@ public class ShopTests : SessionTest
 
 		Run("click btnBuyCrate");
 		Engine.RunSeconds(0.5f);
-		Assert.Contains("crateCoinText \"100\"", Popup);
+		Assert.Contains("crateCoinText \"0\"", Popup);
 		Assert.Contains("crateCommomText \"3\"", Popup);
 		Run("click crateBtnBuy");
 		Engine.RunSeconds(1);

@@ -59,7 +59,7 @@ public class SpinAndWinTests : SessionTest
 	{
 		LoginAsGuest();
 		PlayFabClientAPI.SubtractUserVirtualCurrency(new SubtractUserVirtualCurrencyRequest { VirtualCurrency = "SW", Amount = 3 }, null, null);
-		PlayFabClientAPI.AddUserVirtualCurrency(new AddUserVirtualCurrencyRequest { VirtualCurrency = "SP", Amount = 1 }, null, null);
+		StandInServer.Grant("SP", 1);
 		PlayerData.updateMoney();
 		Engine.RunSeconds(1);
 		var spin = OpenSpin();
