@@ -2,6 +2,7 @@
 // Each panel's own layout is in host/Panels/.
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -11,6 +12,7 @@ public static partial class Scenes
 	static void MainMenuScene()
 	{
 		var bike = Root("MenuBike", typeof(BikeBuilder));
+		BikeModel(bike.GetComponent<BikeBuilder>());
 		var menu = Root("MainMenu", typeof(MainMenuHandler), typeof(MenuNavigationManager), typeof(NavigationController), typeof(CameraManager));
 		var nav = menu.GetComponent<MenuNavigationManager>();
 		var panels = Child(menu, "Panels");
@@ -50,6 +52,35 @@ public static partial class Scenes
 		CrateStage(stage);
 		Wire(bike, menu, bar, stage);
 		DeveloperTools();
+	}
+
+	/// <summary>The bike prefab with blank art: the bike's and the rider's animated bodies, one renderer a card slot whose
+	/// material is named mat_<slot>, the exhaust's mesh that its card swaps, and where the rider stands beside the bike.</summary>
+	static void BikeModel(BikeBuilder builder)
+	{
+		var bike = Child<Animator>(builder.gameObject, "bike");
+		var rider = Child<Animator>(builder.gameObject, "rider");
+		builder.Set("animatorBike", bike).Set("animatorRider", rider);
+		builder.Set("renderers", new[] { "ch chassis", "ex exhaust", "hb handlebars", "hg handgrips", "se seat", "su suspension" }.Select(p => Part<MeshRenderer>(bike.gameObject, p)).ToArray());
+		builder.Set("skinnedRenderers", new[] { "he helmet", "go goggles", "st suit", "bt boots" }.Select(p => Part<SkinnedMeshRenderer>(rider.gameObject, p)).ToArray());
+		var meshType = typeof(BikeBuilder).GetNestedType("MeshChange", BindingFlags.NonPublic);
+		var meshes = Array.CreateInstance(meshType, 1);
+		meshes.SetValue(Activator.CreateInstance(meshType).Set("meshFilter", bike.transform.Find("exhaust").gameObject.AddComponent<MeshFilter>()).Set("idEquip", "ex"), 0);
+		builder.Set("meshes", meshes);
+		var poseType = typeof(BikeBuilder).GetNestedType("PoseTransformDictionaryItem", BindingFlags.NonPublic);
+		var pose = Child(builder.gameObject, "poseMenuRider").transform;
+		pose.localPosition = new Vector3(1.5f, 0, 0);
+		var poses = Array.CreateInstance(poseType, 1);
+		poses.SetValue(Activator.CreateInstance(poseType).Set("key", BikeBuilder.Anim.MenuRider).Set("value", pose), 0);
+		builder.Set("poseRiderPosInspector", poses).Set("poseBikePosInspector", Array.CreateInstance(poseType, 0));
+	}
+
+	/// <summary>A part of the bike: "slot name" gives its object's name and its material's.</summary>
+	static T Part<T>(GameObject parent, string slotAndName) where T : Renderer
+	{
+		var part = Child<T>(parent, slotAndName.Split(' ')[1]);
+		part.material = Placeholder.Create<Material>("mat_" + slotAndName.Split(' ')[0]);
+		return part;
 	}
 
 	// The layout of each part, in host/Panels/ (a part with no layout there keeps what Build.Wire gives it).

@@ -1,6 +1,7 @@
 // The start: plays Unity's part for the game. Registers the scenes, loads "Start" as the player's first scene, then
 // runs frames and reads typed commands from standard input, one per line:
 //   call Type.Method [args]   a public method of the live component of that type, or a static one; a pointer event may be left out
+//                             or given as the drag's movement x y
 //   click NAME[#n]            the n-th active Button named NAME fires onClick; with no such button, a tap on NAME
 //   wait SECONDS              runs frames of game time, 50 a second
 //   show [NAME]               prints the loaded scene's active objects with the texts they display
@@ -66,7 +67,7 @@ public static class Program
 		if (type == null) { output.WriteLine("no type " + typeName); return; }
 		string[] args = parts.Skip(1).ToArray();
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
-			.Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional && p.ParameterType != typeof(PointerEventData)) <= args.Length && m.GetParameters().Length >= args.Length)
+			.Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional && p.ParameterType != typeof(PointerEventData)) <= args.Length && m.GetParameters().Sum(p => p.ParameterType == typeof(PointerEventData) ? 2 : 1) >= args.Length)
 			.OrderBy(m => Math.Abs(m.GetParameters().Length - args.Length)).FirstOrDefault();
 		if (method == null) { output.WriteLine("no method " + parts[0] + " taking " + args.Length + " argument(s)"); return; }
 		object target = null;
@@ -76,7 +77,9 @@ public static class Program
 			if (target == null) { output.WriteLine("no active " + typeName + " in the loaded scenes"); return; }
 		}
 		var ps = method.GetParameters();
-		object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.HasDefaultValue ? p.DefaultValue : Default(p.ParameterType)).ToArray();
+		int next = 0;
+		object[] values = ps.Select(p => p.ParameterType == typeof(PointerEventData) && next + 1 < args.Length ? new PointerEventData(EventSystem.current) { delta = new Vector2(float.Parse(args[next++], CultureInfo.InvariantCulture), float.Parse(args[next++], CultureInfo.InvariantCulture)) }
+			: next < args.Length ? Convert(args[next++], p.ParameterType) : p.HasDefaultValue ? p.DefaultValue : Default(p.ParameterType)).ToArray();
 		object result = method.Invoke(target, values);
 		if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
 		else if (method.ReturnType != typeof(void)) output.WriteLine(result ?? "null");
@@ -142,7 +145,7 @@ public static class Program
 		return sb.ToString();
 	}
 
-	/// <summary>Prints the object if it shows something (a text, a button, a slider, a bar) or holds something that does; not
+	/// <summary>Prints the object if it shows something (a text, a button, a slider, a bar, a bike's turn, its parts' colours) or holds something that does; not
 	/// when scaled to nothing with no animation playing to grow it (a panel closed that way).</summary>
 	static void Show(Transform t, int depth, StringBuilder sb)
 	{
@@ -157,6 +160,9 @@ public static class Program
 		if (slider != null) { label += " [" + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]"; shows = true; }
 		var image = t.GetComponent<Image>();
 		if (image != null && image.type == Image.Type.Filled) { label += " [" + (int)Math.Round(image.fillAmount * 100) + "%]"; shows = true; }
+		if (t.GetComponent<BikeBuilder>() != null) { label += " [turned " + (int)Math.Round(Mathf.DeltaAngle(0, t.localEulerAngles.z)) + "°]"; shows = true; }
+		var part = t.GetComponent<Renderer>();
+		if (part != null && part.enabled && t.GetComponentInParent<BikeBuilder>() != null) { label += " [" + string.Join(" ", part.materials.Select(m => "#" + ColorUtility.ToHtmlStringRGB(m.color))) + "]"; shows = true; }
 		var button = t.GetComponent<Button>();
 		if (button != null) { label += button.interactable ? " (button)" : " (button, off)"; shows = true; }
 		var below = new StringBuilder();

@@ -46,6 +46,23 @@ public class GarageTests : SessionTest
 	}
 
 	[Fact]
+	public void TheMenuBikeWearsTheHelmetJustEquippedAndTurnsWhenDragged()
+	{
+		OpenGarage(("he_001", 3, 1));
+		Run("click button#2");
+		Run("click btnSave");
+		Engine.RunSeconds(2);
+		Run("call MenuNavigationManager.BackToMainMenu");
+		Assert.Contains("helmet [#D32F2F]", Run("show MenuBike"));
+
+		var bike = Find<MainMenuHandler>().mainMenuBike.transform;
+		float before = bike.eulerAngles.z;
+		Run("call MenuRotateAmbient.OnDrag 50 0");
+		Assert.Equal(-5, Mathf.DeltaAngle(before, bike.eulerAngles.z), 2);
+		NoErrors();
+	}
+
+	[Fact]
 	public void LevelUpChargesTheCostAndSavesTheLevel_WithTooLittleMoneyItOnlyAsks()
 	{
 		// he_002 (rarity 0) reaches level 1 with 2 cards for 100 C1; he_001 (rarity 1) with 3 cards for 200 C1.
