@@ -1,6 +1,7 @@
 // The race scenes: SceneLoading (the goal and a tap to start), Core (the race: hub, two bikes, HUD, camera), EndGame
 // (results), Matchmaking; and the prefabs they load by path: the track and the start and finish lines.
 using System;
+using System.Linq;
 using MirzaBeig.ParticleSystems;
 using UnityEngine;
 using UnityEngine.UI;
@@ -116,15 +117,15 @@ public static partial class Scenes
 		}
 
 		var hud = Root("HUD", typeof(ButtonsController)).GetComponent<ButtonsController>();
-		var controls = Child(hud.gameObject, "controlDX");
-		hud.Set("controlDX", controls);
-		hud.Set("controlSX", Child(hud.gameObject, "controlSX"));
-		hud.Set("accBtn", new[] { HudButton(controls, "btnThrottle", BikeController.inputAcc, 1) });
-		hud.Set("rotLBtn", new[] { HudButton(controls, "btnLeanBack", BikeController.inputRot, -1) });
-		hud.Set("rotRBtn", new[] { HudButton(controls, "btnLeanForward", BikeController.inputRot, 1) });
-		hud.Set("boostBtn", new[] { HudButton(controls, "btnBoost", BikeController.inputBoost, 1) });
-		hud.Set("boostTxt", new[] { Child<Text>(controls, "boostCount") });
-		hud.Set("boostBar", new[] { Child<Image>(controls, "boostBar") });
+		var controls = new[] { Child(hud.gameObject, "controlDX"), Child(hud.gameObject, "controlSX") };
+		hud.Set("controlDX", controls[0]);
+		hud.Set("controlSX", controls[1]);
+		hud.Set("accBtn", controls.Select(c => HudButton(c, "btnThrottle", BikeController.inputAcc, 1)).ToArray());
+		hud.Set("rotLBtn", controls.Select(c => HudButton(c, "btnLeanBack", BikeController.inputRot, -1)).ToArray());
+		hud.Set("rotRBtn", controls.Select(c => HudButton(c, "btnLeanForward", BikeController.inputRot, 1)).ToArray());
+		hud.Set("boostBtn", controls.Select(c => HudButton(c, "btnBoost", BikeController.inputBoost, 1)).ToArray());
+		hud.Set("boostTxt", controls.Select(c => Child<Text>(c, "boostCount")).ToArray());
+		hud.Set("boostBar", controls.Select(c => Child<Image>(c, "boostBar")).ToArray());
 		hud.Set("homeBtn", Btn(hud.gameObject, "btnHome", hud.ToMainMenu).gameObject);
 		hud.Set("resetBtn", Btn(hud.gameObject, "btnReset", hud.ResetPlayerBike).gameObject);
 		hud.Set("optionsCamera", Panel(hud.gameObject, "optionsCamera", false));

@@ -148,6 +148,30 @@ public class RaceTests : SessionTest
 	}
 
 	[Fact]
+	public void ARaceWithTheLeftHandControlsIsRiddenWithTheirButtons()
+	{
+		LoginAsGuest();
+		Run("click btnSettings");
+		Run("click btnControls");
+		RaceHub.LoadRace("3", GameType.Single);
+		TapIntoRace();
+		Assert.Null(GameObject.Find("controlDX"));
+		BtnCtrl Button(string name) => GameObject.Find("controlSX").transform.Find(name).GetComponent<BtnCtrl>();
+		Button("btnThrottle").OnPointerDown(null);
+		Assert.True(Engine.RunUntil(() => RaceHub.RaceStart, 10));
+		Engine.RunSeconds(3);
+		Button("btnBoost").OnPointerDown(null);
+		Engine.RunSeconds(0.5f);
+		Assert.True(BikeController.player.boost.time > 0);
+		Button("btnLeanBack").OnPointerDown(null);
+		Engine.RunSeconds(0.2f);
+		Button("btnLeanBack").OnPointerUp(null);
+		Assert.True(BikeController.player.transform.eulerAngles.z > 10);
+		Assert.True(Engine.RunUntil(() => RaceHub.RaceState == RaceState.End, 120));
+		Assert.True(RaceHub.PlayerWin);
+	}
+
+	[Fact]
 	public void TheMainEventIsRacedFromItsButtonAndLeavesTheSideRacesAlone()
 	{
 		LoginAsGuest();
