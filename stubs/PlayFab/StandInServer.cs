@@ -215,8 +215,8 @@ namespace PlayFab
 
 		/// <summary>A lootbox won in a race goes to the first free slot of user data "lootboxes" (the client's LootboxPlayerdata:
 		/// max, boxes; an empty slot is {}, 4 slots when there is no data yet), unlocking until now + its time_open seconds;
-		/// with every slot taken it is lost.</summary>
-		static void AddLootbox(Account a, string lootboxId)
+		/// with every slot taken it is lost. Answers the lootbox placed, "0" for none.</summary>
+		static string AddLootbox(Account a, string lootboxId)
 		{
 			var slots = a.Data.TryGetValue("lootboxes", out var s) && s != "" ? JsonWrapper.DeserializeObject<JsonObject>(s) : new JsonObject { ["max"] = 4L };
 			var boxes = slots.TryGetValue("boxes", out var b) && b is JsonArray list ? list : new JsonArray();
@@ -225,13 +225,14 @@ namespace PlayFab
 			if (free < 0 || free >= N(slots, "max"))
 			{
 				Log("No free slot for lootbox " + lootboxId);
-				return;
+				return "0";
 			}
 			boxes[free] = new JsonObject { ["ID"] = lootboxId, ["status"] = "1",
 				["dateEnd"] = DateTime.UtcNow.AddSeconds(N(Lootbox(lootboxId), "time_open")).ToString("o") };
 			slots["boxes"] = boxes;
 			a.Data["lootboxes"] = slots.ToString();
 			Log("Lootbox " + lootboxId + " in slot " + free);
+			return lootboxId;
 		}
 
 		/// <summary>The cards a lootbox of the "allitem" catalog drops: card_n draws from its obj weights.</summary>
@@ -586,7 +587,7 @@ namespace PlayFab
 				else if (int.Parse(race[15]) <= 0)
 					a.Stats["main_career_current_races_won"] = Stat(a, "main_career_current_races_won") + 1;
 				if (race[12] != "")
-					AddLootbox(a, lootbox = race[12]);
+					lootbox = AddLootbox(a, race[12]);
 			}
 			AddXp(a, rewxp);
 			return One("xp", xp, "rewxp", rewxp, "career_races_won", Stat(a, "career_races_won"), "main_career_races_won", Stat(a, "main_career_races_won"),
@@ -612,8 +613,7 @@ namespace PlayFab
 			{
 				Reward(a, arena["rew_cur"].ToString(), N(arena, "rew"));
 				Won(a, arena["id"].ToString());
-				lootbox = Pick(((JsonArray)arena["loot_w"]).Select(e => e.ToString().Split('#')).Select(e => (e[0], int.Parse(e[1]))).ToList());
-				AddLootbox(a, lootbox);
+				lootbox = AddLootbox(a, Pick(((JsonArray)arena["loot_w"]).Select(e => e.ToString().Split('#')).Select(e => (e[0], int.Parse(e[1]))).ToList()));
 			}
 			AddXp(a, rewxp);
 			return One("xp", xp, "rewxp", rewxp, "trophie", trophies, "lootbox", lootbox, "arena", a.Data["arena_id"]);

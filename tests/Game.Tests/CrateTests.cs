@@ -9,13 +9,16 @@ using Xunit;
 
 public class CrateTests : SessionTest
 {
-	/// <summary>The server's end of a won career race, as the race's end screen asks for it; then the menu reloads the slots.</summary>
-	void WinRace(string raceId)
+	/// <summary>The server's end of a won career race, as the race's end screen asks for it (its answer returned); then the
+	/// menu reloads the slots.</summary>
+	string WinRace(string raceId)
 	{
+		string answer = null;
 		PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "EndGame", FunctionParameter = new { race_id = raceId, result_game = true } },
-			r => { }, e => throw new Exception(e.ErrorMessage));
+			r => answer = r.FunctionResult.ToString(), e => throw new Exception(e.ErrorMessage));
 		LootboxHandler.Init();
 		Engine.RunSeconds(0.2f);
+		return answer;
 	}
 
 	void TapUntilClosed(CrateStageHandler stage)
@@ -72,6 +75,7 @@ public class CrateTests : SessionTest
 		for (int i = 0; i < LootboxHandler.slotsDefault; i++)
 			WinRace("1");
 		Assert.True(LootboxHandler.LootboxesSlotsFull);
+		Assert.Contains("\"lootbox\":\"0\"", WinRace("1"));
 		bool raced = false;
 
 		RaceHub.CheckLootbox("2", GameType.Single, () => raced = true);
