@@ -40,6 +40,10 @@ public static class LootboxHandler
 				slots = new LootboxPlayerdata() { max = slotsDefault, boxes = LootboxPlayerdata.ParseBoxes("[]", slotsDefault) };
 			}
 			Debug.Log("[LOOTBOX HANDLER] Slots: " + slots.Serialize());
+			foreach (LootboxItem item in UnityEngine.Object.FindObjectsOfType<LootboxItem>())
+			{
+				item.Show(slots.boxes[item.index]);
+			}
 		});
 	}
 
@@ -71,6 +75,7 @@ public static class LootboxHandler
 		{
 			string id = box.id;
 			slots.boxes[index] = new Lootbox() { index = index };
+			box.GUI.Show(slots.boxes[index]);
 			Save();
 			OpenLootbox(id, Loot(id));
 		};

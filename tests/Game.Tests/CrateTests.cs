@@ -45,6 +45,7 @@ public class CrateTests : SessionTest
 	public void AWonLootboxUnlocksInASlotAndOpensFreeOnceUnlockedElseForGems()
 	{
 		LoginAsGuest();
+		Run("call MenuNavigationManager.BackToMainMenu");
 		WinRace("1");
 		WinRace("1");
 
@@ -54,14 +55,18 @@ public class CrateTests : SessionTest
 		Assert.Equal(LootboxStatus.NONE, LootboxHandler.slots.boxes[2].status);
 
 		LootboxHandler.slots.boxes[1].dateEnd = DateTime.UtcNow.AddHours(-1);
-		LootboxHandler.OpenSlot(1);
+		Engine.Frame();
+		Assert.Contains("timeText \"Open\"", Run("show lootboxSlot2"));
+		Run("click lootboxSlot2");
 		Engine.RunSeconds(2);
 		TapUntilClosed(Find<CrateStageHandler>());
 		Assert.Equal(50, PlayerData.Instance.curr2);
-		LootboxHandler.OpenSlot(0);
+		Assert.Contains("priceText \"4 Gems\"", Run("show lootboxSlot1"));
+		Run("click lootboxSlot1");
 		Engine.RunSeconds(2);
 		TapUntilClosed(Find<CrateStageHandler>());
 		Assert.Equal(50 - 4, PlayerData.Instance.curr2);
+		Assert.DoesNotContain("nameText", Run("show lootboxSlot1"));
 		LootboxHandler.Init();
 		Engine.RunSeconds(0.2f);
 		Assert.Equal(0, LootboxHandler.slots.boxes.CountValids());
