@@ -9,13 +9,16 @@ using Xunit;
 
 public class CrateTests : SessionTest
 {
-	/// <summary>The server's end of a won career race, as the race's end screen asks for it; then the menu reloads the slots.</summary>
-	void WinRace(string raceId)
+	/// <summary>The server's end of a won career race, as the race's end screen asks for it (its answer returned); then the
+	/// menu reloads the slots.</summary>
+	string WinRace(string raceId)
 	{
+		string answer = null;
 		PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "EndGame", FunctionParameter = new { race_id = raceId, result_game = true } },
-			r => { }, e => throw new Exception(e.ErrorMessage));
+			r => answer = r.FunctionResult.ToString(), e => throw new Exception(e.ErrorMessage));
 		LootboxHandler.Init();
 		Engine.RunSeconds(0.2f);
+		return answer;
 	}
 
 	void TapUntilClosed(CrateStageHandler stage)
@@ -42,6 +45,7 @@ public class CrateTests : SessionTest
 	public void AWonLootboxUnlocksInASlotAndOpensFreeOnceUnlockedElseForGems()
 	{
 		LoginAsGuest();
+		Run("call MenuNavigationManager.BackToMainMenu");
 		WinRace("1");
 		WinRace("1");
 
@@ -51,14 +55,18 @@ public class CrateTests : SessionTest
 		Assert.Equal(LootboxStatus.NONE, LootboxHandler.slots.boxes[2].status);
 
 		LootboxHandler.slots.boxes[1].dateEnd = DateTime.UtcNow.AddHours(-1);
-		LootboxHandler.OpenSlot(1);
+		Engine.Frame();
+		Assert.Contains("timeText \"Open\"", Run("show lootboxSlot2"));
+		Run("click lootboxSlot2");
 		Engine.RunSeconds(2);
 		TapUntilClosed(Find<CrateStageHandler>());
 		Assert.Equal(50, PlayerData.Instance.curr2);
-		LootboxHandler.OpenSlot(0);
+		Assert.Contains("priceText \"4 Gems\"", Run("show lootboxSlot1"));
+		Run("click lootboxSlot1");
 		Engine.RunSeconds(2);
 		TapUntilClosed(Find<CrateStageHandler>());
 		Assert.Equal(50 - 4, PlayerData.Instance.curr2);
+		Assert.DoesNotContain("nameText", Run("show lootboxSlot1"));
 		LootboxHandler.Init();
 		Engine.RunSeconds(0.2f);
 		Assert.Equal(0, LootboxHandler.slots.boxes.CountValids());
@@ -72,6 +80,7 @@ public class CrateTests : SessionTest
 		for (int i = 0; i < LootboxHandler.slotsDefault; i++)
 			WinRace("1");
 		Assert.True(LootboxHandler.LootboxesSlotsFull);
+		Assert.Contains("\"lootbox\":\"0\"", WinRace("1"));
 		bool raced = false;
 
 		RaceHub.CheckLootbox("2", GameType.Single, () => raced = true);
