@@ -39,19 +39,23 @@ public class UpgradePanelHandler : MonoBehaviour {
     }
 
     void GuiRefresh() {
+        btnSpd.Set(this, Card.GetCard(PlayerData.Instance.cardsEquip[Card.Data.idChas]));
+        btnAcc.Set(this, Card.GetCard(PlayerData.Instance.cardsEquip[Card.Data.idExau]));
+        btnHnd.Set(this, Card.GetCard(PlayerData.Instance.cardsEquip[Card.Data.idHBar]));
+        btnGrp.Set(this, Card.GetCard(PlayerData.Instance.cardsEquip[Card.Data.idSeat]));
     }
 
     void UpgradeCard(Card card) {
-        // Coins are checked against the card's first value, but nothing here deducts them; only
-        // v[1] is incremented and saved.
-        if (PlayerData.OwnedMoney(CurrencyType.C1) >= card.ValueFloat(0)) {
+        if (PlayerData.HasMoney(card.RarityData().LvlCostCurrency(card.Lvl() + 1), card.RarityData().LvlCost(card.Lvl() + 1))) {
             LoadingManager.Set(true);
             Debug.LogError("UPGRADE BIKE STAT");
-            card.v[1]++;
-            PlayfabManager.SavePlayerdataCards(() => {
-                LoadingManager.Set(false);
-                GuiRefresh();
-            });
+            PlayerData.UseCurrency(card.RarityData().LvlCost(card.Lvl() + 1), card.RarityData().LvlCostCurrency(card.Lvl() + 1), "levelup_cards", () => {
+                card.v[1]++;
+                PlayfabManager.SavePlayerdataCards(() => {
+                    LoadingManager.Set(false);
+                    GuiRefresh();
+                });
+            }, () => LoadingManager.Set(false));
         } else {
             Debug.LogError("NO MONEY UPGRADE BIKE STAT");
         }

@@ -1,5 +1,5 @@
 // The upgrade panel: one row for each of speed, acceleration, handling and grip (BtnInfo: a button, its title, icon,
-// level, bar and quantity). The code fills none of them (GuiRefresh is empty), so they stay as saved.
+// level, bar and quantity), each filled with the equipped card of that stat.
 using System;
 using System.Reflection;
 using UnityEngine;
