@@ -11,11 +11,11 @@ public static partial class Scenes
 	static void MainMenuScene()
 	{
 		var bike = Root("MenuBike", typeof(BikeBuilder));
-		var menu = Root("MainMenu", typeof(MainMenuHandler), typeof(MenuNavigationManager), typeof(NavigationController), typeof(CameraManager));
+		var menu = Root("MainMenu", typeof(MenuNavigationManager), typeof(NavigationController), typeof(CameraManager));
 		var nav = menu.GetComponent<MenuNavigationManager>();
 		var panels = Child(menu, "Panels");
 		foreach (var p in new (string name, Type type, Action<GameObject> layout)[] {
-			("main", null, go => MainPanel(go)), ("race", typeof(CareerMenuHandler), go => RacePanel(go)), ("shop", typeof(ShopHandler), go => ShopPanel(go)),
+			("main", typeof(MainMenuHandler), go => MainPanel(go)), ("race", typeof(CareerMenuHandler), go => RacePanel(go)), ("shop", typeof(ShopHandler), go => ShopPanel(go)),
 			("personalizzazione", typeof(CustomizationPanelHandler), go => GaragePanel(go)), ("upgrade", typeof(UpgradePanelHandler), go => UpgradePanel(go)),
 			("multiplayer", typeof(MultiplayerMenuHandler), go => MultiplayerPanel(go)), ("bundlepack", typeof(BundlePackHandler), go => BundlePackPanel(go)),
 			("spinandwin", typeof(SpinAndWinManager), go => SpinAndWinPanel(go)), ("testrace", typeof(RaceMenuHandler), go => TestRacePanel(go)),
@@ -25,8 +25,10 @@ public static partial class Scenes
 			p.layout?.Invoke(panel);
 			nav.MenuPanel.Add(panel);
 		}
-		var handler = menu.GetComponent<MainMenuHandler>();
 		var main = nav.MenuPanel[0];
+		// The handler is on the main panel, so each return to it counts the upgrade badge again; the career camera is not.
+		var handler = main.GetComponent<MainMenuHandler>();
+		handler.careerCamera = Panel(menu, "careerCamera", false);
 		Btn(main, "btnRace", handler.OnRaceClick, "lbl_career");
 		Btn(main, "btnMultiplayer", handler.GotoMultiplayer, "lbl_multiplayer");
 		Btn(main, "btnShop", handler.GotoShop, "lbl_shop");

@@ -72,7 +72,7 @@ public static class Program
 		object target = null;
 		if (!method.IsStatic)
 		{
-			target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+			target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault() ?? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).FirstOrDefault(type.IsInstanceOfType);
 			if (target == null) { output.WriteLine("no active " + typeName + " in the loaded scenes"); return; }
 		}
 		var ps = method.GetParameters();

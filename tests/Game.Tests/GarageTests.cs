@@ -85,4 +85,26 @@ public class GarageTests : SessionTest
 		Assert.Equal(navPosition.upgrade, MenuNavigationManager.Instance.CurrentPosition());
 		NoErrors();
 	}
+
+	[Fact]
+	public void AnUpgradeFromThePanelChargesTheCoins_BackOnTheMainPanelTheBadgeShowsOneFewer()
+	{
+		// ch_003 (chassis: speed) and se_002 (seat: grip) reach level 1 with 2 cards for 100 C1.
+		LoginAsGuest();
+		Card.Add(new[] { new Card("ch_003") { v = new[] { 2, 0 } }, new Card("se_002") { v = new[] { 2, 0 } } }.ToList());
+		Run("call MenuNavigationManager.BackToMainMenu");
+		Engine.RunSeconds(1);
+		Assert.Equal("2", Find<MainMenuHandler>().badgeText.text);
+
+		Run("click btnUpgrade");
+		Engine.RunSeconds(1);
+		Run("click btnSpd");
+		Engine.RunSeconds(1);
+		Assert.Equal(1, Card.GetCard("ch_003").Lvl());
+		Assert.Equal(900, PlayerData.Instance.curr1);
+		Run("call MenuNavigationManager.Back");
+		Engine.RunSeconds(1);
+		Assert.Equal("1", Find<MainMenuHandler>().badgeText.text);
+		Assert.Equal(new[] { "Error: UPGRADE BIKE STAT" }, Errors);
+	}
 }
