@@ -271,16 +271,13 @@ public class CareerMenuHandler : MonoBehaviour
             return RaceList.objectList["1"];
     }
 
-    /// <summary>
-    /// Also true when any slot already holds oldRaceId, which then rejects every candidate.
-    /// </summary>
     bool CareerHasRace(RaceList race, string oldRaceId)
     {
         for (int i = 0; i < careerRaces.Length; i++)
         {
             if (careerRaces[i] != null)
             {
-                if (careerRaces[i].id == race.id || careerRaces[i].id == oldRaceId)
+                if (careerRaces[i].id == race.id)
                     return true;
             }
         }
