@@ -58,7 +58,7 @@ public class RaceTests : SessionTest
 		Run("call MainMenuHandler.OnRaceClick");
 		Engine.RunSeconds(1);
 		var career = Find<CareerMenuHandler>();
-		int slot = career.eventRaceBtnList.FindIndex(b => b.raceName.text == RaceList.objectList["1"].DisplayNameLocalized());
+		int slot = 0;
 		career.eventRaceBtnList[slot].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		TapIntoRace();
 
@@ -67,6 +67,29 @@ public class RaceTests : SessionTest
 		Assert.True(Engine.RunUntil(() => SceneName == "EndGame", 5));
 		Engine.RunSeconds(2);
 		Assert.EndsWith("#", PlayerPrefs.GetString("career_race_" + slot));
+		NoErrors();
+	}
+
+	[Fact]
+	public void ASideRaceWonInTheLastSlotIsReplacedByARaceInNoOtherSlot()
+	{
+		LoginAsGuest();
+		Run("call MainMenuHandler.OnRaceClick");
+		Engine.RunSeconds(1);
+		string won = Find<CareerMenuHandler>().eventRaceBtnList[3].raceName.text;
+		Run("click btnRace4");
+		TapIntoRace();
+		Assert.True(RideToEnd(1));
+		Assert.True(Engine.RunUntil(() => SceneName == "EndGame", 5));
+		Engine.RunSeconds(2);
+		Run("click btnNextPanel");
+		Engine.RunSeconds(4);
+		Run("click btnMainMenu");
+		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 5));
+		Engine.RunSeconds(2);
+		var names = Find<CareerMenuHandler>().eventRaceBtnList.Select(b => b.raceName.text).ToList();
+		Assert.NotEqual(won, names[3]);
+		Assert.Equal(4, names.Distinct().Count());
 		NoErrors();
 	}
 
