@@ -280,6 +280,9 @@ public class CareerMenuHandler : MonoBehaviour
                 if (careerRaces[i].id == race.id)
                     return true;
             }
+            // Slots not drawn yet still hold their saved race.
+            if (PlayerPrefs.GetString("career_race_" + i).Replace("#", string.Empty) == race.id)
+                return true;
         }
         return false;
     }

@@ -52,43 +52,27 @@ public class RaceTests : SessionTest
 	}
 
 	[Fact]
-	public void ASideRaceFromTheCareerScreenIsWonOnHeldThrottleAndMarkedWon()
+	public void ASideRaceFromTheCareerScreenIsWonOnHeldThrottleMarkedWonAndReplacedByARaceInNoOtherSlot()
 	{
 		LoginAsGuest();
 		Run("call MainMenuHandler.OnRaceClick");
 		Engine.RunSeconds(1);
-		var career = Find<CareerMenuHandler>();
-		int slot = 0;
-		career.eventRaceBtnList[slot].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		string won = Find<CareerMenuHandler>().eventRaceBtnList[0].raceName.text;
+		Run("click btnRace1");
 		TapIntoRace();
 
 		Assert.True(RideToEnd(1));
 		Assert.True(RaceHub.PlayerWin);
 		Assert.True(Engine.RunUntil(() => SceneName == "EndGame", 5));
 		Engine.RunSeconds(2);
-		Assert.EndsWith("#", PlayerPrefs.GetString("career_race_" + slot));
-		NoErrors();
-	}
-
-	[Fact]
-	public void ASideRaceWonInTheLastSlotIsReplacedByARaceInNoOtherSlot()
-	{
-		LoginAsGuest();
-		Run("call MainMenuHandler.OnRaceClick");
-		Engine.RunSeconds(1);
-		string won = Find<CareerMenuHandler>().eventRaceBtnList[3].raceName.text;
-		Run("click btnRace4");
-		TapIntoRace();
-		Assert.True(RideToEnd(1));
-		Assert.True(Engine.RunUntil(() => SceneName == "EndGame", 5));
-		Engine.RunSeconds(2);
+		Assert.EndsWith("#", PlayerPrefs.GetString("career_race_0"));
 		Run("click btnNextPanel");
 		Engine.RunSeconds(4);
 		Run("click btnMainMenu");
 		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 5));
 		Engine.RunSeconds(2);
 		var names = Find<CareerMenuHandler>().eventRaceBtnList.Select(b => b.raceName.text).ToList();
-		Assert.NotEqual(won, names[3]);
+		Assert.NotEqual(won, names[0]);
 		Assert.Equal(4, names.Distinct().Count());
 		NoErrors();
 	}
