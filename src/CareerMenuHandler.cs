@@ -271,18 +271,18 @@ public class CareerMenuHandler : MonoBehaviour
             return RaceList.objectList["1"];
     }
 
-    /// <summary>
-    /// Also true when any slot already holds oldRaceId, which then rejects every candidate.
-    /// </summary>
     bool CareerHasRace(RaceList race, string oldRaceId)
     {
         for (int i = 0; i < careerRaces.Length; i++)
         {
             if (careerRaces[i] != null)
             {
-                if (careerRaces[i].id == race.id || careerRaces[i].id == oldRaceId)
+                if (careerRaces[i].id == race.id)
                     return true;
             }
+            // Slots not drawn yet still hold their saved race.
+            if (PlayerPrefs.GetString("career_race_" + i).Replace("#", string.Empty) == race.id)
+                return true;
         }
         return false;
     }
