@@ -12,7 +12,6 @@ namespace Firebase.Analytics
 		public object Value { get; }
 		public Parameter(string name, string value) { Name = name; Value = value; }
 		public Parameter(string name, long value) { Name = name; Value = value; }
-		public Parameter(string name, double value) { Name = name; Value = value; }
 		public override string ToString() => Name + "=" + Value;
 	}
 
@@ -51,7 +50,6 @@ namespace Firebase.Messaging
 
 	public class MessageReceivedEventArgs : EventArgs
 	{
-		public MessageReceivedEventArgs(FirebaseMessage message) { Message = message; }
 		public FirebaseMessage Message { get; }
 	}
 }

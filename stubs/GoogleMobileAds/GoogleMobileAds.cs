@@ -13,21 +13,16 @@ namespace GoogleMobileAds.Api
 		public static void Initialize(string appId) => Debug.Log("[ADS] Initialized");
 	}
 
+	/// <summary>An ad request: the targeting the game sets is not kept, as nothing reads it.</summary>
 	public class AdRequest
 	{
-		public List<string> Keywords { get; } = new List<string>();
-		public Gender? Gender { get; private set; }
-		public DateTime? Birthday { get; private set; }
-		public bool? TagForChildDirectedTreatment { get; private set; }
-
 		public class Builder
 		{
-			readonly AdRequest m_Request = new AdRequest();
-			public Builder AddKeyword(string keyword) { m_Request.Keywords.Add(keyword); return this; }
-			public Builder SetGender(Gender gender) { m_Request.Gender = gender; return this; }
-			public Builder SetBirthday(DateTime birthday) { m_Request.Birthday = birthday; return this; }
-			public Builder TagForChildDirectedTreatment(bool tag) { m_Request.TagForChildDirectedTreatment = tag; return this; }
-			public AdRequest Build() => m_Request;
+			public Builder AddKeyword(string keyword) => this;
+			public Builder SetGender(Gender gender) => this;
+			public Builder SetBirthday(DateTime birthday) => this;
+			public Builder TagForChildDirectedTreatment(bool tag) => this;
+			public AdRequest Build() => new AdRequest();
 		}
 	}
 

@@ -120,9 +120,6 @@ namespace UnityEngine
 			SceneManagement.SceneManager.ClearEvents();
 			PlayerPrefs.Reload();
 		}
-
-		/// <summary>Names of the scenes the host registered.</summary>
-		public static IEnumerable<string> SceneNames => s_SceneOrder;
 		public static SceneManagement.Scene ActiveScene => activeScene?.ToScene() ?? default;
 
 		// ---------------------------------------------------------------- the frame
@@ -414,7 +411,6 @@ namespace UnityEngine
 
 		internal static bool HasScene(string name) => s_SceneBuilders.ContainsKey(name);
 		internal static int BuildIndexOf(string name) => s_SceneOrder.IndexOf(name);
-		internal static string SceneAt(int index) => index >= 0 && index < s_SceneOrder.Count ? s_SceneOrder[index] : null;
 
 		internal static AsyncOperation RequestLoad(string name, bool async)
 		{
@@ -556,12 +552,6 @@ namespace UnityEngine
 			}
 			s_Invokes.Add(new Invocation { target = target, method = method, at = Time.time + delay, repeat = repeat });
 		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string method) =>
-			s_Invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-
-		internal static bool IsInvoking(MonoBehaviour target, string method) =>
-			s_Invokes.Any(i => i.target == target && (method == null || i.method == method));
 
 		static void RunInvokes()
 		{

@@ -18,16 +18,9 @@ namespace UnityEngine
 		static int s_FrameCount;
 		public static float deltaTime => Engine.inFixedUpdate ? s_FixedDelta : unscaledDeltaTime * s_TimeScale;
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime => deltaTime;
 		public static float time => (float)(Engine.inFixedUpdate ? s_Fixed : s_Time);
-		public static float unscaledTime => (float)s_Unscaled;
-		public static float realtimeSinceStartup => (float)s_Unscaled;
-		public static float timeSinceLevelLoad => (float)(s_Time - timeSinceLevelLoadStart);
 		public static float fixedTime { get { return (float)s_Fixed; } internal set { s_Fixed = value; } }
 		public static float fixedDeltaTime { get { return s_FixedDelta; } set { s_FixedDelta = value; } }
-		public static float fixedUnscaledDeltaTime => Engine.FrameTime;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		public static int frameCount => s_FrameCount;
 		public static float timeScale
 		{
 			get { return s_TimeScale; }
@@ -54,32 +47,16 @@ namespace UnityEngine
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2
 	}
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
-	}
 
 	/// <summary>Input as the host sets it: the mouse buttons (SetMouseButton); no keyboard.</summary>
 	public static class Input
 	{
 		static readonly HashSet<int> s_Held = new HashSet<int>(), s_Down = new HashSet<int>(), s_Up = new HashSet<int>();
 		public static Vector3 mousePosition { get; set; }
-		public static bool multiTouchEnabled { get; set; }
-		public static int touchCount => 0;
-		public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-		public static bool anyKey => s_Held.Count > 0;
-		public static bool anyKeyDown => s_Down.Count > 0;
 		public static bool GetMouseButton(int button) => s_Held.Contains(button);
 		public static bool GetMouseButtonDown(int button) => s_Down.Contains(button);
 		public static bool GetMouseButtonUp(int button) => s_Up.Contains(button);
 		public static bool GetKeyDown(KeyCode key) => false;
-		public static bool GetKey(KeyCode key) => false;
-		public static bool GetKeyUp(KeyCode key) => false;
-		public static float GetAxis(string axis) => 0f;
-		public static bool GetButtonDown(string button) => false;
 
 		/// <summary>Host side: press (true) or release (false) a mouse button; Down/Up last one frame.</summary>
 		public static void SetMouseButton(int button, bool pressed)
@@ -122,18 +99,10 @@ namespace UnityEngine
 		public static void SetPersistentDataPath(string path) { s_PersistentDataPath = path; PlayerPrefs.Reload(); }
 
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-		public static string temporaryCachePath => Path.GetTempPath();
 		public static string version { get; set; } = "1.0";
 		public static string identifier => "com.game.motocross";
-		public static string productName => "Motocross";
-		public static string companyName => "Game";
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
 		public static bool isPlaying => true;
-		public static bool isFocused => true;
-		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
@@ -162,24 +131,10 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild => false;
 		public static void Log(object message) => Application.Log(Str(message), "", LogType.Log);
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) => Application.Log(Str(message), "", LogType.Warning);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
-		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 		public static void LogError(object message) => Application.Log(Str(message), "", LogType.Error);
-		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void LogException(Exception e) => Application.Log(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception);
-		public static void LogException(Exception e, Object context) => LogException(e);
-		public static void Assert(bool condition) { if (!condition) Application.Log("Assertion failed", "", LogType.Assert); }
-		public static void Assert(bool condition, object message) { if (!condition) Application.Log(Str(message), "", LogType.Assert); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 		static string Str(object o) => o == null ? "Null" : o.ToString();
 	}
 
@@ -210,16 +165,12 @@ namespace UnityEngine
 			Save();
 		}
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static int GetInt(string key, int defaultValue = 0) =>
 			Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) =>
-			Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
 		public static string GetString(string key, string defaultValue = "") =>
 			Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
 	}
@@ -236,8 +187,6 @@ namespace UnityEngine
 
 		/// <summary>The game's Resources folder, copied next to the program.</summary>
 		public static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
-
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type type)
 		{
@@ -266,9 +215,6 @@ namespace UnityEngine
 			r.Complete();
 			return r;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-		public static void UnloadAsset(Object asset) { }
 
 		static string FindFile(string path)
 		{
@@ -295,21 +241,11 @@ namespace UnityEngine
 		public static T Create<T>(string name) where T : Object => (T)Create(typeof(T), name);
 	}
 
-	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-
 	public static class Screen
 	{
 		public static int width => 1920;
 		public static int height => 1080;
-		public static float dpi => 320f;
-		public static Rect safeArea => new Rect(0, 0, width, height);
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; }
-		public static bool fullScreen { get; set; } = true;
-		public static void SetResolution(int w, int h, bool full) { }
 	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class SystemInfo
 	{
@@ -323,40 +259,23 @@ namespace UnityEngine
 				return File.ReadAllText(file).Trim();
 			}
 		}
-		public static string deviceModel => "StandIn Device";
-		public static string deviceName => Environment.MachineName;
-		public static string operatingSystem => Environment.OSVersion.ToString();
-		public static int systemMemorySize => 4096;
-		public static string graphicsDeviceName => "None";
-		public static string processorType => "Stand-in CPU";
 	}
 
 	public static class QualitySettings
 	{
 		public static int vSyncCount { get; set; }
-		public static int antiAliasing { get; set; }
-		public static void SetQualityLevel(int index) { }
 	}
 
 	public static class RenderSettings
 	{
 		public static Material skybox { get; set; }
-		public static Color ambientLight { get; set; }
-		public static bool fog { get; set; }
-		public static Color fogColor { get; set; }
 	}
 
 	public static class Gizmos
 	{
 		public static Color color { get; set; }
 		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
-
-	public static class Handheld { public static void Vibrate() { } }
 }
 
 namespace UnityEngine.SceneManagement
@@ -368,11 +287,9 @@ namespace UnityEngine.SceneManagement
 		readonly Engine.SceneData m_Data;
 		internal Scene(Engine.SceneData data) { m_Data = data; }
 		public string name => m_Data?.name;
-		public int buildIndex => m_Data?.buildIndex ?? -1;
 		public int handle => m_Data?.handle ?? 0;
 		public bool isLoaded => m_Data != null && m_Data.loaded;
 		public bool IsValid() => m_Data != null;
-		public int rootCount => GetRootGameObjects().Length;
 		public GameObject[] GetRootGameObjects() { var d = m_Data; return Engine.Roots.Where(r => r.m_Scene == d).ToArray(); }
 		public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
 		public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
@@ -385,20 +302,12 @@ namespace UnityEngine.SceneManagement
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		public static event UnityAction<Scene> sceneUnloaded;
 		public static event UnityAction<Scene, Scene> activeSceneChanged;
-
-		public static int sceneCount => 1;
-		public static int sceneCountInBuildSettings => Engine.SceneNames.Count();
 		public static Scene GetActiveScene() => Engine.ActiveScene;
-		public static Scene GetSceneAt(int index) => Engine.ActiveScene;
 		public static Scene GetSceneByName(string name) => Engine.ActiveScene.name == name ? Engine.ActiveScene : default;
-		public static bool SetActiveScene(Scene scene) => scene == Engine.ActiveScene;
 
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.RequestLoad(sceneName, false);
-		public static void LoadScene(int sceneBuildIndex) => LoadScene(Engine.SceneAt(sceneBuildIndex) ?? "#" + sceneBuildIndex);
 		public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.RequestLoad(sceneName, true);
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Engine.RequestLoad(sceneName, true);
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(Engine.SceneAt(sceneBuildIndex) ?? "#" + sceneBuildIndex);
 
 		internal static void RaiseLoaded(Scene old, Scene loaded)
 		{
