@@ -73,7 +73,7 @@ public static class Program
 		object target = null;
 		if (!method.IsStatic)
 		{
-			target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault() ?? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).FirstOrDefault(type.IsInstanceOfType);
+			target = Live(type);
 			if (target == null) { output.WriteLine("no active " + typeName + " in the loaded scenes"); return; }
 		}
 		var ps = method.GetParameters();
@@ -134,6 +134,11 @@ public static class Program
 		}
 		Engine.Frame();
 	}
+
+	/// <summary>The live component of this type: an active one, else one on a switched-off object of the loaded scenes, as a
+	/// button wired in the scene reaches it.</summary>
+	public static UnityEngine.Object Live(Type type) =>
+		UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault() ?? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).FirstOrDefault(type.IsInstanceOfType);
 
 	/// <summary>The active objects of the loaded scenes, indented by depth, with the texts they show.</summary>
 	public static string Show(string name)

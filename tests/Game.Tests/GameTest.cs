@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -94,5 +93,5 @@ public abstract class SessionTest : GameTest
 		return output.ToString();
 	}
 
-	protected T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>() ?? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<T>(true)).FirstOrDefault();
+	protected T Find<T>() where T : UnityEngine.Object => (T)Program.Live(typeof(T));
 }
