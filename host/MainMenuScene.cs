@@ -13,8 +13,7 @@ public static partial class Scenes
 	{
 		var bike = Root("MenuBike", typeof(BikeBuilder));
 		BikeModel(bike.GetComponent<BikeBuilder>());
-		var menu = Root("MainMenu", typeof(MenuNavigationManager), typeof(NavigationController), typeof(CameraManager));
-		var nav = menu.GetComponent<MenuNavigationManager>();
+		var menu = Root("MainMenu", typeof(NavigationController), typeof(CameraManager));
 		var panels = Child(menu, "Panels");
 		foreach (var p in new (string name, Type type, Action<GameObject> layout)[] {
 			("main", typeof(MainMenuHandler), go => MainPanel(go)), ("race", typeof(CareerMenuHandler), go => RacePanel(go)), ("shop", typeof(ShopHandler), go => ShopPanel(go)),
@@ -25,8 +24,11 @@ public static partial class Scenes
 		{
 			var panel = Panel(panels, "Panel_" + p.name, p.name == "main", p.type == null ? new Type[0] : new[] { p.type });
 			p.layout?.Invoke(panel);
-			nav.MenuPanel.Add(panel);
 		}
+		// Unity's script execution order: the navigation history and the panels (MainMenuHandler's start-up on Panel_main)
+		// start before MenuNavigationManager, on an object after them, goes to the panel that NavigationDataManager names.
+		var nav = Child<MenuNavigationManager>(menu, "Navigation");
+		nav.MenuPanel.AddRange(panels.transform.Cast<Transform>().Select(t => t.gameObject));
 		var main = nav.MenuPanel[0];
 		// The handler is on the main panel, so each return to it counts the upgrade badge again; the career camera is not.
 		var handler = main.GetComponent<MainMenuHandler>();

@@ -6,6 +6,6 @@ public static partial class Scenes
 {
 	static partial void CreditsPanel(GameObject panel)
 	{
-		Btn(panel, "btnBack", panel.GetComponentsInParent<MenuNavigationManager>(true)[0].Back);
+		Btn(panel, "btnBack", () => MenuNavigationManager.Instance.Back());
 	}
 }

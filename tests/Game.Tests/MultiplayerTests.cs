@@ -1,5 +1,6 @@
 using System.Linq;
 using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +62,26 @@ public class MultiplayerTests : SessionTest
 		Run("click btnNextPanel");
 		Engine.RunSeconds(1);
 		Assert.Contains("amountTropies \"+30 trophies\"", Program.Show("pnlReward"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void BackFromAnArenaRaceThatFillsTheLastCrateSlotTheNextRaceAsksAboutTheFullSlotsAndTheMainPanelOpensAlone()
+	{
+		OpenMultiplayer();
+		for (int i = 1; i < LootboxHandler.slotsDefault; i++)
+			PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "EndGame",
+				FunctionParameter = new { race_id = "1", result_game = true } }, r => { }, e => throw new System.Exception(e.ErrorMessage));
+		RaceArena(1);
+		Run("click btnNextPanel");
+		Engine.RunSeconds(4);
+		Run("click btnMainMenu");
+		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 5));
+		Engine.RunSeconds(1);
+		Run("click btnRace");
+		Assert.Contains("title \"" + LocalizedString.GetText("lbl_lootbox_full_title") + "\"", Run("show PopUp"));
+		Run("call MenuNavigationManager.BackToMainMenu");
+		Assert.Equal(new[] { "Panel_main" }, Find<MenuNavigationManager>().MenuPanel.Where(p => p.activeSelf).Select(p => p.name));
 		NoErrors();
 	}
 
