@@ -1,26 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PlayFab;
-using PlayFab.ClientModels;
 using SA.CrossPlatform.GameServices;
 using UnityEngine;
 using Xunit;
 
 public class CrateTests : SessionTest
 {
-	/// <summary>The server's end of a won career race, as the race's end screen asks for it (its answer returned); then the
-	/// menu reloads the slots.</summary>
-	string WinRace(string raceId)
-	{
-		string answer = null;
-		PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "EndGame", FunctionParameter = new { race_id = raceId, result_game = true } },
-			r => answer = r.FunctionResult.ToString(), e => throw new Exception(e.ErrorMessage));
-		LootboxHandler.Init();
-		Engine.RunSeconds(0.2f);
-		return answer;
-	}
-
 	void TapUntilClosed(CrateStageHandler stage)
 	{
 		for (int i = 0; i < 20 && stage.backGround.activeSelf; i++)

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
@@ -91,6 +93,18 @@ public abstract class SessionTest : GameTest
 		output.GetStringBuilder().Clear();
 		Program.Run(command, output);
 		return output.ToString();
+	}
+
+	/// <summary>The server's end of a won career race, as the race's end screen asks for it (its answer returned); then the
+	/// menu reloads the slots.</summary>
+	protected string WinRace(string raceId)
+	{
+		string answer = null;
+		PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "EndGame", FunctionParameter = new { race_id = raceId, result_game = true } },
+			r => answer = r.FunctionResult.ToString(), e => throw new Exception(e.ErrorMessage));
+		LootboxHandler.Init();
+		Engine.RunSeconds(0.2f);
+		return answer;
 	}
 
 	protected T Find<T>() where T : UnityEngine.Object => (T)Program.Live(typeof(T));

@@ -1,6 +1,5 @@
 using System.Linq;
 using PlayFab;
-using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
@@ -70,8 +69,7 @@ public class MultiplayerTests : SessionTest
 	{
 		OpenMultiplayer();
 		for (int i = 1; i < LootboxHandler.slotsDefault; i++)
-			PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "EndGame",
-				FunctionParameter = new { race_id = "1", result_game = true } }, r => { }, e => throw new System.Exception(e.ErrorMessage));
+			WinRace("1");
 		RaceArena(1);
 		Run("click btnNextPanel");
 		Engine.RunSeconds(4);
