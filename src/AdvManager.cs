@@ -17,7 +17,7 @@ public class AdvManager : MonoBehaviour {
 
     /// <summary>
     /// Ad SDK events can arrive off Unity's main thread, so handlers only enqueue work here and the
-    /// coroutine runs it during a frame.
+    /// coroutine runs it during a frame; both take the queue's lock.
     /// </summary>
     static Queue<Action> androidCallbackQueue = new Queue<Action>();
     static Action androidAdvCallback;
@@ -59,7 +59,8 @@ public class AdvManager : MonoBehaviour {
                     // Actions are chained into one multicast delegate and invoked together; a null
                     // queued action leaves the index used by the log below out of step with the
                     // invocation list.
-                    androidAdvCallback += androidCallbackQueue.Dequeue();
+                    lock (androidCallbackQueue)
+                        androidAdvCallback += androidCallbackQueue.Dequeue();
                     Debug.Log("[ADV MANAGER] Android callback action added: '" +
                         androidAdvCallback.GetInvocationList()[i].GetDelegateName() + "'.");
                 }
@@ -80,7 +81,8 @@ public class AdvManager : MonoBehaviour {
     /// </summary>
     public static void ADVCallback(Action callback)
     {
-        androidCallbackQueue.Enqueue(callback);
+        lock (androidCallbackQueue)
+            androidCallbackQueue.Enqueue(callback);
     }
 
 
@@ -159,16 +161,16 @@ public class AdvManager : MonoBehaviour {
 
 
     /// <summary>
-    /// Callbacks are added with += and cleared only when fired, so each call adds another wrapper;
-    /// a second call before the first resolves makes both outcomes run again.
+    /// Each call replaces both callbacks, so only the latest caller is notified and an earlier
+    /// show's outcome never runs again with a later one.
     /// </summary>
     public void ShowADV(Action onADVWatched, Action onADVNotWatched)
     {
-        callbackVideoWatched += () =>
+        callbackVideoWatched = () =>
         {
             ADVCallback(onADVWatched);
         };
-        callbackVideoNotWatched += () =>
+        callbackVideoNotWatched = () =>
         {
             ADVCallback(onADVNotWatched);
         };
@@ -249,8 +251,8 @@ public class AdvManager : MonoBehaviour {
         
     }
     /// <summary>
-    /// A close before the reward runs the not-watched action; a rewarded video has already
-    /// dropped it.
+    /// A close before the reward resumes the audio paused for the video and runs the not-watched
+    /// action; a rewarded video has already resumed the audio and dropped that action.
     /// </summary>
     void HandleRewardBasedVideoClosedFunc()
     {
@@ -258,6 +260,8 @@ public class AdvManager : MonoBehaviour {
         LoadingManager.Set(false);
         if (callbackVideoNotWatched != null)
         {
+            if (AudioManager.instance)
+                AudioManager.instance.unPausaAudio();
             callbackVideoNotWatched();
             callbackVideoNotWatched = null;
         }
@@ -271,8 +275,8 @@ public class AdvManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Audio resumes here rather than on close; with no watched callback only the loading overlay
-    /// is cleared.
+    /// Audio resumes here for a watched video, and on close for one closed before its reward; with
+    /// no watched callback only the loading overlay is cleared.
     /// </summary>
     void HandleRewardBasedVideoRewardedFunc()
     {

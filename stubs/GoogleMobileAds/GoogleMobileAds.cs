@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK for Unity (GoogleMobileAds.Api): ads load at once (on a later frame) and
-// show at once; a rewarded video reports its reward, then closes. Nothing reaches the network.
+// show at once; a rewarded video reports its reward, then closes (a test may have it closed before the reward). Nothing
+// reaches the network.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -40,6 +41,8 @@ namespace GoogleMobileAds.Api
 	public class RewardBasedVideoAd
 	{
 		public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+		/// <summary>For tests: a shown video is closed before its reward, as by a player who skips it.</summary>
+		public static bool ClosedBeforeReward;
 		bool m_Loaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdStarted, OnAdClosed, OnAdLeavingApplication;
@@ -58,7 +61,8 @@ namespace GoogleMobileAds.Api
 			Debug.Log("[ADS] Rewarded video shown");
 			OnAdOpening?.Invoke(this, EventArgs.Empty);
 			OnAdStarted?.Invoke(this, EventArgs.Empty);
-			OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+			if (!ClosedBeforeReward)
+				OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}
 	}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -112,6 +113,31 @@ public class EndGameTests : SessionTest
 		Assert.Contains("pnlRewTxt \"+ 240\"", Program.Show("pnlReward"));
 		Assert.False(End.doubleReward.activeSelf);
 		NoErrors();
+	}
+
+	[Fact]
+	public void AVideoClosedBeforeItsRewardGivesTheSoundBackAndALaterWatchedOnePaysOnce()
+	{
+		Enter("2");
+		Finish();
+		NextPanel();
+		int coins = PlayerData.Instance.curr1;
+		RewardBasedVideoAd.ClosedBeforeReward = true;
+		try
+		{
+			Run("click btnDoubleReward");
+			Engine.RunSeconds(1);
+		}
+		finally { RewardBasedVideoAd.ClosedBeforeReward = false; }
+		Assert.True(AudioManager.instance.MUSIC.activeSelf, "the music stayed paused");
+		Assert.Equal(coins, PlayerData.Instance.curr1);
+
+		Run("call AdvManager.RewardedVideo");
+		Engine.RunSeconds(1);
+		Run("click btnDoubleReward");
+		Engine.RunSeconds(1);
+		Assert.Equal(coins + 120, PlayerData.Instance.curr1);
+		Assert.Single(logs, l => l == "[FIREBASE ANALYTICS] advertising_rewarded_watched");
 	}
 
 	[Fact]
