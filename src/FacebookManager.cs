@@ -129,6 +129,14 @@ public class FacebookManager : Singleton<FacebookManager>
 	
 	public void  OnAuthCompleteLogin(SA_FB_LoginResult result)
 	{
+		// A cancelled or failed login leaves the login buttons as they are; only a failure other
+		// than a cancel (code 1) gets the error popup, as in OnAuthCompleteLink.
+		if (!result.IsSucceeded) {
+			Debug.Log("[FACEBOOK MANAGER] Facebook not logged in: "+result.Error);
+			if (result.Error.Code != 1)
+				PopUpHandler.ActivatePopup("lbl_facebookconnectionerror_title","lbl_facebookconnectionerror_text",null,"lbl_facebookconnectionerror_btn",OnFacebookError);
+			return;
+		}
 		Debug.Log("[FACEBOOK MANAGER] Facebook logged in.");
 		LoginWithFacebook();
 	}

@@ -1,6 +1,6 @@
 // Stand-in for Stan's Assets' Facebook wrapper (SA.Facebook): answers with one local test user. Login keeps the session
-// in a file under Application.persistentDataPath, so a second program start finds it; LogOut removes it. Callbacks
-// run on a later frame (UnityEngine.Engine.Post), as the SDK's do.
+// in a file under Application.persistentDataPath, so a second program start finds it (a test may have it fail instead);
+// LogOut removes it. Callbacks run on a later frame (UnityEngine.Engine.Post), as the SDK's do.
 using System;
 using System.IO;
 using SA.Foundation.Templates;
@@ -66,6 +66,9 @@ namespace SA.Facebook
 		/// <summary>Where the session is kept between program starts.</summary>
 		public static string SessionFile => Path.Combine(Application.persistentDataPath, "facebook_session.txt");
 
+		/// <summary>For tests: Login answers with this error and keeps no session (code 1: the player cancelled).</summary>
+		public static SA_Error LoginError;
+
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn => File.Exists(SessionFile);
 		public static SA_FB_AccessToken AccessToken => IsLoggedIn ? new SA_FB_AccessToken { TokenString = TestToken, UserId = TestUserId } : null;
@@ -80,6 +83,11 @@ namespace SA.Facebook
 		{
 			Engine.Post(() =>
 			{
+				if (LoginError != null)
+				{
+					callback?.Invoke(new SA_FB_LoginResult(null, LoginError));
+					return;
+				}
 				File.WriteAllText(SessionFile, TestUserId + "\n" + TestToken + "\n");
 				Debug.Log("[FACEBOOK] Logged in as " + TestUserName + " (" + TestUserId + ")");
 				callback?.Invoke(new SA_FB_LoginResult(AccessToken, null));

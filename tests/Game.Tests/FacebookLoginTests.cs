@@ -1,5 +1,6 @@
 using PlayFab;
 using SA.Facebook;
+using SA.Foundation.Templates;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +21,29 @@ public class FacebookLoginTests : SessionTest
 		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 60), "no automatic login");
 		Assert.Equal(id, PlayfabManager.Instance.PlayFabId);
 		Assert.Equal(SA_FB.TestUserName, PlayerData.Instance.name);
+	}
+
+	[Fact]
+	public void ACancelledSocialLoginStaysAtTheLoginButtonsAndAFailedOneShowsItsPopup()
+	{
+		Boot();
+		try
+		{
+			SA_FB.LoginError = new SA_Error(1, "cancelled");
+			Run("click btnLoginFacebook");
+			Engine.RunSeconds(5);
+			Assert.Equal("Start", SceneName);
+			Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
+
+			SA_FB.LoginError = new SA_Error(2, "no network");
+			Run("click btnLoginFacebook");
+			Engine.RunSeconds(1);
+			Assert.Contains("title \"Login failed\"", Program.Show("PopUp"));
+			Run("click btn1");
+		}
+		finally { SA_FB.LoginError = null; }
+		Run("click btnLoginFacebook");
+		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 60), "no login after the failed ones");
 	}
 
 	[Fact]
