@@ -286,6 +286,12 @@ public class SpinAndWinManager : Singleton<SpinAndWinManager>
 
     private void OnCloudScriptResult(ExecuteCloudScriptResult result)
     {
+        // A script that threw answers with no FunctionResult; that is handled as a failed call.
+        if (result.FunctionResult == null)
+        {
+            OnCloudScriptError(new PlayFabError { ErrorMessage = "no result" });
+            return;
+        }
         Debug.Log("[SPIN AND WIN MANAGER] RewardSpinAndWin result:\n" + result.FunctionResult.ToString());
 
         // Expects the CloudScript result to be a JSON array whose first element has "response",
@@ -295,16 +301,25 @@ public class SpinAndWinManager : Singleton<SpinAndWinManager>
 
         bool hasLimit = (jsonResult.KeyToString("response") == "True" ? true : false);
 
-        // If response is not "True", loading stays on and the spin button stays hidden.
+        // A response other than "True" (e.g. a limit reached) spent no spin on the server, so it is
+        // handled as a failed call.
         if (hasLimit)
         {
             ExecuteSpinAndWin(jsonResult.KeyToString("ResultItemId"), jsonResult.KeyToStringArray("loot").ToList());
         }
+        else
+            OnCloudScriptError(new PlayFabError { ErrorMessage = "response " + jsonResult.KeyToString("response") });
     }
 
+    /// <summary>
+    /// The spin taken locally in BtnSpin is given back and the wheel is reset, which shows the spin
+    /// button again.
+    /// </summary>
     private void OnCloudScriptError(PlayFabError error)
     {
         Debug.LogError("[SPIN AND WIN MANAGER] Error calling cloudscript RewardSpinAndWin:\n" + error.ErrorMessage);
+        if (wheelType == WheelType.spin_normal) PlayerData.Instance.sw += 1; else PlayerData.Instance.sp += 1;
+        ResetSpinAndWin();
         btnClose.interactable = true;
         LoadingManager.Set(false);
     }
@@ -314,11 +329,13 @@ public class SpinAndWinManager : Singleton<SpinAndWinManager>
         int prizeIndex = GetPrizeIndex(resultItemId);
 
         // The server's item id must match a local prize id; if none matches, the spin button
-        // returns but loading stays on.
+        // returns and the panel is freed, with the spin spent.
         if (prizeIndex < 0)
         {
             Debug.LogError("[SPIN AND WIN MANAGER] ERROR: prizeIndex was " + prizeIndex + ", no '" + resultItemId + "' found.");
             btnSpin.gameObject.SetActive(true);
+            btnClose.interactable = true;
+            LoadingManager.Set(false);
             return;
         }
 
@@ -356,8 +373,8 @@ public class SpinAndWinManager : Singleton<SpinAndWinManager>
         LoadingManager.Set(true);
 
         btnWin.gameObject.SetActive(false);
-        // "curr" prizes show the quantity and refresh money; anything else opens the crate's
-        // lootbox.
+        // "curr" prizes show the quantity and refresh money; anything else opens the crate with the
+        // cards the server drew for it.
         if (spinResult.type == "curr") {           
             PopUpHandler.ActivatePopup("lbl_spinandwin_win_popup_title", spinResult.quantity.ToString(), UtilClass.GetCurrencySpriteReward(spinResult.currency, spinResult.quantity), "lbl_collect", () => {
                 AudioManager.playEffect("Click_collect");
@@ -370,7 +387,7 @@ public class SpinAndWinManager : Singleton<SpinAndWinManager>
         {
             PopUpHandler.ActivatePopup("lbl_spinandwin_win_popup_title", spinResult.text, spinResult.imageGraphic.sprite, "lbl_collect", () => {
                 AudioManager.playEffect("Click_collect");      
-                LootboxHandler.OpenLootbox(spinResult.crateId,LootboxHandler.Loot(spinResult.crateId));
+                LootboxHandler.OpenLootbox(spinResult.crateId,spinResult.cards.GroupBy(c => c).ToDictionary(g => g.Key, g => g.Count()));
                 ResetSpinAndWin();
             });                 
             LoadingManager.Set(false);

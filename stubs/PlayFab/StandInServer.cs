@@ -23,6 +23,9 @@ namespace PlayFab
 		/// <summary>For tests: the slot RewardSpinAndWin lands on; null, a random one.</summary>
 		public static int? SpinSlot;
 
+		/// <summary>For tests: the CloudScript function of this name fails with HttpCode 503 (service down).</summary>
+		public static string FailingFunction;
+
 		/// <summary>For tests: an account with this custom id, set up as InitializeNewUser does, with this display name and
 		/// trophies (e.g. an opponent for leaderboards and matchmaking). Returns its PlayFabId.</summary>
 		public static string CreateAccount(string customId, string displayName, int trophies = 0)
@@ -474,6 +477,8 @@ namespace PlayFab
 
 		internal static ExecuteCloudScriptResult ExecuteCloudScript(ExecuteCloudScriptRequest r)
 		{
+			if (r.FunctionName == FailingFunction)
+				throw new Failure(503, PlayFabErrorCode.ServiceUnavailable, "Service Unavailable");
 			var a = Me;
 			var p = JsonWrapper.DeserializeObject<JsonObject>(JsonWrapper.SerializeObject(r.FunctionParameter)) ?? new JsonObject();
 			string S(string key) => p.TryGetValue(key, out var v) && v != null ? v.ToString() : "";

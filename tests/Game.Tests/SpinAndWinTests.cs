@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
+using PlayFab.Json;
 using SA.CrossPlatform.InApp;
 using UnityEngine;
 using Xunit;
@@ -29,6 +31,7 @@ public class SpinAndWinTests : SessionTest
 	public override void Dispose()
 	{
 		StandInServer.SpinSlot = null;
+		StandInServer.FailingFunction = null;
 		UM_InAppService.Paid = false;
 		base.Dispose();
 	}
@@ -81,5 +84,44 @@ public class SpinAndWinTests : SessionTest
 		Assert.Equal(3, PlayerData.Instance.sp);
 		Assert.Equal("Spin", spin.btnSpinText.text);
 		Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void ACratePrizeOpensTheCardsTheServerDrew()
+	{
+		LoginAsGuest();
+		var spin = OpenSpin();
+		var before = Card.objectList.ToDictionary(kv => kv.Key, kv => kv.Value.Qnt());
+
+		SpinAndCollect(spin, 7, 8);
+		string answer = logs.Last(l => l.StartsWith("[SPIN AND WIN MANAGER] RewardSpinAndWin result:"));
+		var drawn = (JsonArray)((JsonObject)JsonWrapper.DeserializeObject<JsonArray>(answer.Substring(answer.IndexOf('\n') + 1))[0])["loot"];
+		Assert.Equal(5, drawn.Count);
+		var added = Card.objectList.Where(kv => kv.Value.Qnt() != before.GetValueOrDefault(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value.Qnt() - before.GetValueOrDefault(kv.Key));
+		Assert.Equal(drawn.GroupBy(c => c.ToString()).ToDictionary(g => g.Key, g => g.Count()), added);
+	}
+
+	[Fact]
+	public void ASpinTheServerRefusesFailsOrLandsOnAnUnknownSlotFreesTheWheel()
+	{
+		LoginAsGuest();
+		var spin = OpenSpin();
+		void Spun(int sw)
+		{
+			Run("click btnSpin");
+			Engine.RunSeconds(1);
+			Assert.True(spin.btnSpin.gameObject.activeSelf && spin.btnClose.interactable, "the wheel stayed locked");
+			Assert.Null(GameObject.Find("LoadingOverlay"));
+			Assert.Equal(sw, PlayerData.Instance.sw);
+		}
+
+		StandInServer.FailingFunction = "RewardSpinAndWin";
+		Spun(3);
+		StandInServer.FailingFunction = null;
+		PlayFabClientAPI.SubtractUserVirtualCurrency(new SubtractUserVirtualCurrencyRequest { VirtualCurrency = "SW", Amount = 2 }, null, null);
+		SpinAndWinPrize.spinNormal[4].id = "renamed";
+		StandInServer.SpinSlot = 4;
+		Spun(2);
+		Spun(2);
 	}
 }
