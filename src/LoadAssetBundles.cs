@@ -110,6 +110,9 @@ public class LoadAssetBundles : MonoBehaviour
         if (!string.IsNullOrEmpty(download.error))
         {
             AssetBundleManager.AddDownloadingError(url, "Failed downloading urls for asset bundles");
+            // Without the listing no bundle loads, so the connection-error popup offers a restart.
+            PopUpHandler.ActivatePopup("lbl_title_error_connection", "lbl_message_error_connection", null, "lbl_button_error_connection", PopUpErrorHandler.OnConnectionErrorActionClick, string.Empty);
+            yield break;
         }
 
         if (download.isDone)
@@ -167,6 +170,7 @@ public class LoadAssetBundles : MonoBehaviour
 					StartLoading.BarUpdate(2, 1, kv.Key + " (" + (cnt + 1) + " / " + assetsToDownload.Count + ")");
 
 				AssetBundleManager.AddLoadedAssetBundle(kv.Key, downloadBundle.assetBundle);
+				downloadBundle.Dispose();
                 assetBundleProgress = (cnt + 1) / (float)assetsToDownload.Count;
 
                 cnt++;
@@ -200,8 +204,7 @@ public class LoadAssetBundles : MonoBehaviour
             {
                 AssetBundleManager.AddDownloadingError(url, string.Format("Failed downloading url match for {0} from {1}: {2}", bundleName, HideKey(download.url), download.error));
             }
-
-            if (download.isDone)
+            else if (download.isDone)
             {
                 JsonObject request = PlayFab.Json.JsonWrapper.DeserializeObject<JsonObject>(download.text);
 

@@ -270,7 +270,8 @@ public class PlayfabManager : MonoBehaviour
 				if (result.Data == null || result.Data.Count == 0)
 				{
 					Debug.Log("No user data available");
-					PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "InitializeNewUser" }, inizializationComplete, null);
+					// A failed call loads again too, so the tries still run out into the error popup.
+					PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "InitializeNewUser" }, inizializationComplete, error => loadPlayerData());
 				}
 				else
 				{

@@ -14,11 +14,15 @@ namespace AssetBundles
 		public static string DataFolder => Path.Combine(AppContext.BaseDirectory, "data");
 		public static string BundleFolder => Path.Combine(DataFolder, "bundles");
 
+		/// <summary>For tests: a GET of a URL holding this text fails, as with no network.</summary>
+		public static string Failing;
+
 		/// <summary>The answer to a GET of this URL, or null and an error.</summary>
 		public static byte[] Get(string url, out string error)
 		{
 			error = null;
 			if (string.IsNullOrEmpty(url)) { error = "empty URL"; return null; }
+			if (Failing != null && url.Contains(Failing)) { error = "Cannot connect to destination host"; return null; }
 			Uri uri;
 			if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) { error = "Malformed URL"; return null; }
 			if (uri.IsFile)

@@ -1,4 +1,5 @@
 using System.Linq;
+using AssetBundles;
 using PlayFab;
 using UnityEngine;
 using Xunit;
@@ -30,5 +31,28 @@ public class StartTests : SessionTest
 
 		Assert.Equal(first, PlayfabManager.Instance.PlayFabId);
 		NoErrors();
+	}
+
+	/// <summary>A new player's set-up call, or the asset-bundle listing, fails during the load.</summary>
+	[Theory]
+	[InlineData("InitializeNewUser", null)]
+	[InlineData(null, "prefix=Android/")]
+	public void AFailedLoadShowsTheConnectionPopupInsteadOfLoadingForever(string failingFunction, string failingUrl)
+	{
+		Boot();
+		StandInServer.FailingFunction = failingFunction;
+		LocalWeb.Failing = failingUrl;
+		try
+		{
+			Run("click btnLoginGuest");
+			Assert.True(Engine.RunUntil(() => Program.Show("PopUp").Contains("title \"Connection error\""), 60), "no popup");
+		}
+		finally
+		{
+			StandInServer.FailingFunction = null;
+			LocalWeb.Failing = null;
+		}
+		Assert.NotEqual("MainMenu", SceneName);
+		Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
 	}
 }
