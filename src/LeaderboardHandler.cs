@@ -129,7 +129,7 @@ public class LeaderboardHandler : MonoBehaviour
 
                 getting = false;
             },
-            error => { getting = false; onLeaderboardError(error); }
+            error => { getting = false; loadingSpinner.SetActive(false); onLeaderboardError(error); }
         );
     }
 
@@ -150,7 +150,7 @@ public class LeaderboardHandler : MonoBehaviour
 
                 getting = false;
             },
-            error => { getting = false; onLeaderboardAroundPlayerError(error); }
+            error => { getting = false; loadingSpinner.SetActive(false); onLeaderboardAroundPlayerError(error); }
         );
     }
 
@@ -172,7 +172,7 @@ public class LeaderboardHandler : MonoBehaviour
 
                 getting = false;
             },
-            error => { getting = false; onFriendLeaderboardError(error); }
+            error => { getting = false; loadingSpinner.SetActive(false); onFriendLeaderboardError(error); }
         );
     }
 
@@ -192,7 +192,8 @@ public class LeaderboardHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// These error handlers are shared by every instance and only log the message.
+    /// These error handlers are shared by every instance and only log the message; the request's
+    /// error callback hides the spinner first.
     /// </summary>
     private static Action<PlayFabError> onLeaderboardError = (error) => Debug.LogError("Error calling GetLeaderboard in Cloud Script:\n" + error.ErrorMessage);
     private static Action<PlayFabError> onLeaderboardAroundPlayerError = (error) => Debug.LogError("Error calling GetLeaderboardAroundPlayer in Cloud Script:\n" + error.ErrorMessage);

@@ -11,6 +11,11 @@ public class LocalNotificationManager : MonoBehaviour
         
     }
 
+    private void OnDestroy()
+    {
+        SA.FirebaseWrapper.FirebaseWrapper.Instance.Messaging.OnCloudMessageReceived -= NewMessageHandler;
+    }
+
     private void NewMessageHandler (Firebase.Messaging.FirebaseMessage obj) {
         
         Debug.Log("New message received");

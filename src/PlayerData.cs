@@ -310,7 +310,7 @@ public class PlayerData
 		PlayFabClientAPI.UpdateAvatarUrl(updateReq, (PlayFab.ClientModels.EmptyResult result) => {
 			Debug.Log("[PLAYER DATA] Avatar url UPDATED, downloading sprite.");
 			// The URL is stored locally only after the backend accepts it. On failure nothing
-			// changes and the callback never runs.
+			// changes and the callback gets no sprite.
 			Instance.ProfileImageUrl = avatarUrl;
 			UtilClass.LoadSpriteFromUrl( avatarUrl, PlayfabManager.Instance, (Sprite s) => {
 				Debug.Log("[PLAYER DATA] Sprite downloaded.");
@@ -320,6 +320,7 @@ public class PlayerData
 				callback(s);
 			});
 		}, (PlayFab.PlayFabError error) => {
+			callback(null);
 		});
 	}
 
