@@ -83,7 +83,7 @@ public class BundlePackHandler : MonoBehaviour
                         if (packDataAsArray[i].Contains("!"))
                         {
                             // Day this bundle was opened
-                            PlayfabManager.BundleOpen(packs[int.Parse(packDataAsArray[i].Remove( 1, 1))], data);
+                            PlayfabManager.BundleOpen(packs[int.Parse(packDataAsArray[i].Replace("!", ""))], data);
                         }
                         else
                         {
@@ -146,6 +146,7 @@ public class BundlePackHandler : MonoBehaviour
     void Init_()
     {
         packIds = new List<int>();
+        curPackIdIndex = 0;
         foreach (KeyValuePair<int, BundlePack> pack in packs)
         {
             Debug.Log("[BUNDLE PACK HANDLER] Bundle '" + pack.Key + "' is " + (pack.Value.Eligible && !packIds.Contains(pack.Key) &&

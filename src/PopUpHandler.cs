@@ -102,10 +102,10 @@ public class PopUpHandler : MonoBehaviour
 
     #region Propriedades
     /// <summary>
-    /// Only the basic, level-up and priced popups count as active. While the text, in-app, crate or
-    /// card popup is open, NextPopup still dequeues, so another queued popup can open on top of it.
+    /// Any open popup counts as active, so NextPopup waits for it to close before opening the next.
     /// </summary>
-    public static bool PopupActive { get { return Instance.popupObject.activeSelf || Instance.lvpopupObject.activeSelf || Instance.pricedPopupObject.activeSelf; } }
+    public static bool PopupActive { get { return Instance.popupObject.activeSelf || Instance.lvpopupObject.activeSelf || Instance.pricedPopupObject.activeSelf
+            || Instance.tPopupObject.activeSelf || Instance.inappPopupObject.activeSelf || Instance.cratePopupObject.activeSelf || Instance.cardPopupObject.activeSelf; } }
     public static bool PopupEnqued { get { return popupsQueue.Count > 0; } }
     #endregion
 
@@ -120,7 +120,7 @@ public class PopUpHandler : MonoBehaviour
 
     private static void NextPopup()
     {
-        // A queued popup is shown only when none of the three tracked popups is open. Each close
+        // A queued popup is shown only when no popup is open. Each close
         // calls NextPopup again, so the queue drains one popup per close.
         if (!PopupActive && popupsQueue.Count > 0)
         {
@@ -305,7 +305,7 @@ public class PopUpHandler : MonoBehaviour
 
             ActivatePopupInapp(
                 "lbl_no_" + currencyType + "_title",
-                LocalizedString.GetText("lbl_no_" + currencyType + "_text"),
+                "lbl_no_" + currencyType + "_text",
                 toBuy.rew_quantity,
                 toBuy.cost.ToString(),
                 UtilClass.GetCurrencySprite(currencyType),
@@ -337,7 +337,7 @@ public class PopUpHandler : MonoBehaviour
 
             ActivatePopupInapp(
                 "lbl_no_" + currencyType + "_title",
-                LocalizedString.GetText("lbl_no_" + currencyType + "_text"),
+                "lbl_no_" + currencyType + "_text",
                 toBuy.quantity,
                 buyPrice,
                 UtilClass.GetCurrencySprite(currencyType),

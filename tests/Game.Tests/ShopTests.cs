@@ -175,9 +175,40 @@ public class ShopTests : SessionTest
 	}
 
 	[Fact]
+	public void AReloadWithFewerPacksShowsTheFirstAndAnOpenedPackOfATwoDigitIdOpensAgain()
+	{
+		LoginAsGuest();
+		Run("call MainMenuHandler.GotoBundles");
+		Engine.RunSeconds(0.5f);
+		Run("click btnNext");
+		BundlePackHandler.packs[2].timeEnd = DateTime.UtcNow.AddHours(-1);
+		Run("call BundlePackHandler.CheckBundlesAvailability");
+		Engine.RunSeconds(0.5f);
+		Run("click btnClose");
+		Run("call MainMenuHandler.GotoBundles");
+		Assert.Contains("title \"STARTER PACK\"", Run("show Panel_bundlepack"));
+
+		Find<DataManager>().parseBundlePack(new System.Collections.Generic.Dictionary<string, string> { ["bundle_pack"] =
+			"[{\"id\":12,\"lbl_name\":\"lbl_bundle_boost\",\"timestart\":\"creation\",\"time\":72,\"storeapple\":\"\",\"storegoogle\":\"\",\"discount\":0,\"repeatable\":\"1\",\"version\":\"\",\"ld\":[]}]" });
+		PlayfabManager.SavePlayerdata("bundlepacks_bought", "#12!");
+		Engine.RunSeconds(0.5f);
+		BundlePackHandler.Init(BundlePackHandler.Instance);
+		Engine.RunSeconds(0.5f);
+		Assert.Contains("title \"BOOST PACK\"", Run("show BundlePackBought"));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void NotEnoughMoneyOffersCoinsForGemsGemsFromTheStoreElseTheShop()
 	{
 		LoginAsGuest();
+
+		PopUpHandler.NotEnoughMoney(CurrencyType.C1, 1300);
+		PopUpHandler.ActivatePopup("lbl_errcrate_title", "lbl_errcrate_text", null, "lbl_errcrate_btn");
+		Assert.DoesNotContain("title \"Oops!\"", Popup);
+		PopUpHandler.CloseInappBtn();
+		Assert.Contains("title \"Oops!\"", Popup);
+		Run("click btn1");
 
 		PopUpHandler.NotEnoughMoney(CurrencyType.C1, 1300);
 		Assert.Contains("inappBuyQuanity \"+ 500\"", Popup);
