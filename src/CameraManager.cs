@@ -54,9 +54,7 @@ public class CameraManager : MonoBehaviour
                     StartLerpCamera(cratePosition_Tablet);
                     break;
                 default:
-                    // The default case uses the phone background spot even on tablet, so
-                    // backgroundPosition_Tablet is never picked here.
-                    StartLerpCamera(backgroundPosition);
+                    StartLerpCamera(backgroundPosition_Tablet);
                     break;
             }
         }

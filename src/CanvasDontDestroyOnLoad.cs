@@ -13,6 +13,10 @@ public class CanvasDontDestroyOnLoad : MonoBehaviour
 
     public string sceneNameMainMenu = "MainMenu";
 
+    // Name of the scene last made active: a reloaded scene has another handle than the one left,
+    // and the one left is often no longer valid.
+    string sceneNameActive;
+
     void Awake()
     {
         // Any later copy destroys itself so one persistent canvas survives scene loads.
@@ -32,7 +36,7 @@ public class CanvasDontDestroyOnLoad : MonoBehaviour
     {
         // Loading the scene that is already active counts as a refresh and skips the change
         // handlers, including the main menu one.
-        if (to != from)
+        if (to.name != sceneNameActive)
         {
             onSceneChange();
             if (sceneNameMainMenu == to.name)
@@ -40,6 +44,7 @@ public class CanvasDontDestroyOnLoad : MonoBehaviour
         }
         else
             onSceneRefresh();
+        sceneNameActive = to.name;
     }
 
     public static CanvasDontDestroyOnLoad Singleton

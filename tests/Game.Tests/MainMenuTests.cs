@@ -57,7 +57,25 @@ public class MainMenuTests : SessionTest
 		Run("call MenuNavigationManager.BackToMainMenu");
 		Assert.Equal("Panel_main", Open());
 		Assert.Equal(new[] { navPosition.main }, NavigationController.Instance.ListaDiNavigazione);
+
+		camera.cameraMain.aspect = 4f / 3f;
+		camera.backgroundPosition_Tablet.position = new Vector3(-2, 1, -5);
+		Run("click btnShop");
+		Engine.RunSeconds(5);
+		Assert.Equal(new Vector3(-2, 1, -5), camera.cameraMain.transform.position);
 		NoErrors();
+	}
+
+	[Fact]
+	public void ReloadingTheMenuSceneRunsTheRefreshHooksNotTheChangeOnes()
+	{
+		LoginAsGuest();
+		string ran = "";
+		CanvasDontDestroyOnLoad.OnSceneChangeAdd(() => ran += "change ");
+		CanvasDontDestroyOnLoad.OnSceneRefreshAdd(() => ran += "refresh ");
+		UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+		Engine.RunSeconds(1);
+		Assert.Equal("refresh ", ran);
 	}
 
 	[Fact]
