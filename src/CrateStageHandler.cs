@@ -169,6 +169,12 @@ public class CrateStageHandler : MonoBehaviour
             lblCardInfo = "lbl_card_maxed";
             fillAmmount = 0;
             sprIconSX = null;
+
+            // A count-up still running from the previous card would overwrite this card's info.
+            if (incrementNumber != null)
+            {
+                StopCoroutine(incrementNumber);
+            }
         }
         else if (iDCArd == "C1" || iDCArd == "C2" || iDCArd == "BO")
         {
@@ -251,7 +257,8 @@ public class CrateStageHandler : MonoBehaviour
             {
                 StopCoroutine(incrementNumber);
             }
-            incrementNumber = IncremetNumber(canvasCard.Qnt(), quantity, canvasCard.QntLvlNext(), false);
+            // The owned count already includes these copies, so the count-up starts at the first of them.
+            incrementNumber = IncremetNumber(canvasCard.Qnt() - quantity + 1, quantity, canvasCard.QntLvlNext(), false);
             StartCoroutine(incrementNumber);
             
         }

@@ -115,4 +115,18 @@ public class CrateTests : SessionTest
 		Assert.Contains("{\"i\":\"bt_002\",\"v\":[2,", saved);
 		NoErrors();
 	}
+
+	[Fact]
+	public void AMaxedCardRevealedWhileCoinsCountUpKeepsItsOwnInfo()
+	{
+		LoginAsGuest();
+		var maxed = Card.GetCard("ex_002");
+		maxed.v[(int)Card.INDEXES.QUANTITY] = maxed.QntLvlMax();
+		LootboxHandler.OpenLootbox("lb_wood", new Dictionary<string, int> { ["C1"] = 50, ["ex_002"] = 1 });
+		Engine.RunSeconds(2);
+		Run("click CrateStage");
+		Engine.RunSeconds(1);
+		string shown = Run("show CrateStage");
+		Assert.True(shown.Contains("info \"1000\""), shown);
+	}
 }
