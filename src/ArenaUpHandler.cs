@@ -41,9 +41,8 @@ public class ArenaUpHandler : MonoBehaviour
 	private void m_Up(Sprite imgOld, Sprite imgNew, Action callbackClose)
     {
         sticker.InitRects();
-        // The handler is added on every Up call without being removed, so repeated promotions
-        // stack handlers on the sticker.
-        sticker.endDrag += () =>
+        // Assigned, not added, so repeated promotions leave one handler on the sticker.
+        sticker.endDrag = () =>
         {
             animation.SetActive(false);
             Invoke("Close", 1.5f);

@@ -49,9 +49,8 @@ public class LvlUpHandler : MonoBehaviour {
         rewardData = LootboxData.objectList[PlayerLevelData.objectList[PlayerData.Level - 1].rewloot];
         sticker.InitRects();
 
-        // The handler is added on every level-up and never removed, so with repeated level-ups one
-        // drag runs ShowCrate once per earlier subscription.
-        sticker.endDrag += delegate {
+        // Assigned, not added, so one drag runs ShowCrate once however many level-ups came before.
+        sticker.endDrag = delegate {
             animation.SetActive(false);
             Invoke("ShowCrate", 1.5f);
 

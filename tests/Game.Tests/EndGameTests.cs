@@ -96,6 +96,13 @@ public class EndGameTests : SessionTest
 		Assert.False(LvlUpHandler.Active);
 		Assert.True(Engine.RunUntil(() => End.btnMainMenu.isActiveAndEnabled, 10));
 		Assert.Contains("nextLevelTxt \"65/150\"", Program.Show("pnlReward"));
+
+		// A second level-up on the same popup: its peel opens one crate, not one per level-up so far.
+		int crates = logs.Count(l => l.StartsWith("[FIREBASE ANALYTICS] level_up"));
+		LvlUpHandler.LvlUp("2", "3", null);
+		Run("call CurlEf.OnEndDrag");
+		Engine.RunSeconds(2);
+		Assert.Equal(crates + 1, logs.Count(l => l.StartsWith("[FIREBASE ANALYTICS] level_up")));
 		NoErrors();
 	}
 
