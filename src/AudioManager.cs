@@ -77,7 +77,7 @@ public class AudioManager : MonoBehaviour
 
 	public static void stopEffect(string nome )
 	{
-		if (instance && sfxOn) {
+		if (instance) {
 			instance.StopEffect (nome);
 		}
 	}
@@ -91,14 +91,14 @@ public class AudioManager : MonoBehaviour
 
 	public static void stopEffectLoop (string nome)
 	{
-		if (instance && sfxOn) {
+		if (instance) {
 			instance.StopEffectLoop (nome);
 		}
 	}
 
 	public static void stopEffectNOW (string nome)
 	{
-		if (instance && sfxOn) {
+		if (instance) {
 			instance.StopEffectNOW (nome);
 		}
 	}
@@ -226,8 +226,8 @@ public class AudioManager : MonoBehaviour
     }
 
 	/// <summary>
-	/// With no track played yet, starts "Menu"; the name is set first, so playMusic sees it as
-	/// current and skips it.
+	/// With no track played yet, starts "Menu" straight away, without the fade that would take the
+	/// name already set as the current track and skip it.
 	/// </summary>
 	public void accendiMusica(){
         if (musicOn)
@@ -239,7 +239,7 @@ public class AudioManager : MonoBehaviour
             else
             {
                 CurrentMusic = "Menu";
-                playMusic("Menu");
+                playMusic("Menu", false);
             }
             PlayerPrefs.SetInt("musicOn", 1);
         }

@@ -38,6 +38,16 @@ public class SettingsTests : SessionTest
 	}
 
 	[Fact]
+	public void MusicSwitchedOnBeforeAnyTrackPlayedStartsTheMenuTrack()
+	{
+		PlayerPrefs.SetInt("musicOn", 0);
+		LoginAsGuest();
+		PlayerPrefs.SetInt("musicOn", 1);
+		Run("call AudioManager.accendiMusica");
+		Assert.True(AudioManager.instance.Music["Menu"].isPlaying);
+	}
+
+	[Fact]
 	public void TheXpBarReadsTheNextLevelAndIsFullAtTheTop()
 	{
 		LoginAsGuest();
