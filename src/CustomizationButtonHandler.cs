@@ -87,6 +87,7 @@ public class CustomizationButtonHandler : MonoBehaviour
         // max-level quantity.
         if (card.Qnt() <= card.QntLvlMax() && card.LvlMax() > card.Lvl())
         {
+            qnt.gameObject.SetActive(true);
             qnt.text = Mathf.Clamp(card.Qnt(), 0, card.QntLvlNext()) + " / " + card.QntLvlNext();
             qntBar.fillAmount = Mathf.Clamp((float)Mathf.Clamp(card.Qnt(), 0, card.QntLvlNext()) / (float)card.QntLvlNext(), 0f, 1f);
         } else
@@ -119,6 +120,7 @@ public class CustomizationButtonHandler : MonoBehaviour
                 // The cost and currency are those of the next level, Lvl()+1.
                 lvlUpCost.text = card.RarityData().LvlCost(card.Lvl() + 1).ToString();
                 lvlUpCostCurrency.sprite = UtilClass.GetCurrencySprite(card.RarityData().LvlCostCurrency(card.Lvl() + 1));
+                lvlUpCostCurrency.enabled = true;
 
                 upgradeReady.SetActive(true);
                 levelInfo.SetActive(false);

@@ -291,8 +291,9 @@ public class CustomizationPanelHandler : MonoBehaviour
     public void CustomizationReset()
     {
         // Discards all previewed choices and restores the equipped set on the bike, the stats and
-        // the button selection.
+        // the button selection; off the official tab without its outfit, as the tab change leaves it.
         cardsEquipPreview = new Dictionary<string, string>(PlayerData.Instance.cardsEquip);
+        if (panelIndex != 2) { cardsEquipPreview["or"] = string.Empty; }
         BikePreviewRefresh(cardsEquipPreview);
         RefreshStats();
         RefreshCustomizationButtons(panelIndex);

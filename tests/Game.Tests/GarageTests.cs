@@ -86,6 +86,17 @@ public class GarageTests : SessionTest
 	}
 
 	[Fact]
+	public void ATileThatShowedAMaxedCardShowsTheUpgradeCostsCurrencyForTheNextCategorysCard()
+	{
+		OpenGarage(("he_002", 10, 3), ("st_002", 2, 0));
+		var tile = Find<CustomizationPanelHandler>().riderPanel.GetComponentInChildren<CustomizationButtonHandler>();
+		Assert.False(tile.lvlUpCostCurrency.enabled);
+		Run("click type_st");
+		Assert.Equal("100", tile.lvlUpCost.text);
+		Assert.True(tile.lvlUpCostCurrency.enabled);
+	}
+
+	[Fact]
 	public void TheMenuBadgeCountsTheUpgradableCardsAndTheUpgradePanelOpens()
 	{
 		LoginAsGuest();
