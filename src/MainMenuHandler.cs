@@ -216,7 +216,7 @@ public class MainMenuHandler : MonoBehaviour
     /// <summary>
     /// Chains three CloudScript calls, each started only after the previous one succeeds; local
     /// PlayerPrefs are wiped and the app quits only after all three finish. A failure at any step
-    /// ends the chain with no handling and the loading overlay stays up.
+    /// ends the chain and takes the loading overlay down.
     /// </summary>
     public void ResetUser()
     {
@@ -256,15 +256,15 @@ public class MainMenuHandler : MonoBehaviour
                     Application.Quit();
                 }, e3 =>
                 {
-
+                    LoadingManager.Set(false);
                 });
             }, e2 =>
             {
-
+                LoadingManager.Set(false);
             });
         }, e =>
         {
-
+            LoadingManager.Set(false);
         });
     }
 }
