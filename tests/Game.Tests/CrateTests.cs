@@ -126,7 +126,7 @@ public class CrateTests : SessionTest
 		Engine.RunSeconds(2);
 		Run("click CrateStage");
 		Engine.RunSeconds(1);
-		string shown = Run("show CrateStage");
-		Assert.True(shown.Contains("info \"1000\""), shown);
+		Assert.Contains("info \"1000\"", Run("show CrateStage"));
+		TapUntilClosed(Find<CrateStageHandler>());
 	}
 }
