@@ -549,14 +549,15 @@ public class Card
 
 	/// <summary>
 	/// Finds the highest level whose threshold the quantity reaches. With thresholds {0,5,20} and
-	/// Qnt 7 it returns 1; any quantity of 20 or more returns the last index.
+	/// Qnt 7 it returns 1; any quantity of 20 or more returns the last index, and a quantity below
+	/// the first threshold (a locked card) returns 0.
 	/// </summary>
 	int LvlIndexOnTitledata()
 	{
 		for(int i = 0; i < RarityData().ld.Count; i++)
 		{
 			if(i + 1 >= RarityData().ld.Count
-			|| (Qnt() >= RarityData().ld[i].q && Qnt() < RarityData().ld[i + 1].q)
+			|| ((i == 0 || Qnt() >= RarityData().ld[i].q) && Qnt() < RarityData().ld[i + 1].q)
 			)
 				return i;
 		}
@@ -814,7 +815,8 @@ public class Card
 	{
 		Dictionary<string, Card> equipped = new Dictionary<string, Card>();
 		foreach(var kvp in eq)
-			equipped.Add(kvp.Key, objectList[kvp.Value]);
+			if(objectList.ContainsKey(kvp.Value))	// An empty or placeholder original slot holds no card.
+				equipped.Add(kvp.Key, objectList[kvp.Value]);
 		return equipped;
 	}
 

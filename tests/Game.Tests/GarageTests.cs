@@ -86,6 +86,16 @@ public class GarageTests : SessionTest
 	}
 
 	[Fact]
+	public void ALockedCardStandsAtTheFirstLevel()
+	{
+		// he_001 (rarity 1) is unlocked by its first card; with none it is locked (level -1).
+		LoginAsGuest();
+		Card.Add(new[] { new Card("he_001") }.ToList());
+		Assert.Equal("0", Run("call Card.CardLvlCurr he_001").Trim());
+		NoErrors();
+	}
+
+	[Fact]
 	public void TheMenuBadgeCountsTheUpgradableCardsAndTheUpgradePanelOpens()
 	{
 		LoginAsGuest();
