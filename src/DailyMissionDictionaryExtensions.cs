@@ -45,7 +45,8 @@ public static class DailyMissionDictionaryExtensions
 	
 	public static void Increment(this Dictionary<int, DailyQuestData> data, int id, int step = 1)
 	{
-		if (!data.ContainsKey(id))
+		// Collected quests (current -1) are skipped, so they cannot become active again.
+		if (!data.ContainsKey(id) || data[id].current < 0)
 		{
 			return;
 		}
@@ -55,7 +56,6 @@ public static class DailyMissionDictionaryExtensions
 		{
 			BadgeEffectHandler.badgesToPlay.Enqueue(new BadgeEffectHandler.BadgeData(data[id].lbl_title, BadgeEffectHandler.DailyQuestIcon));
 		}
-		// Collected quests (current -1) are not skipped here and can go back above zero.
 		data[id].current += step;
 		data.Check(id);
 	}

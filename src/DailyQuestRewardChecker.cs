@@ -56,6 +56,7 @@ public class DailyQuestRewardChecker : MonoBehaviour
 					activeQuests[i] = int.Parse(array2[0]);
 					dailyQuests[activeQuests[i]].current = int.Parse(array2[1]);
 				}
+				dailyQuests.CheckAll();
 				return;
 			}
 		}

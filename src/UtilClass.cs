@@ -326,10 +326,10 @@ public static class UtilClass
 
             // Each flag is true when the whole span reaches that unit in either direction, and
             // picks the two largest units for Default. Example: 1 hour 5 minutes shows "1h : 05m".
-            bool days = Mathf.FloorToInt((float)timeSpan.TotalDays) != 0;
-            bool hours = Mathf.FloorToInt((float)timeSpan.TotalHours) != 0;
-            bool minutes = Mathf.FloorToInt((float)timeSpan.TotalMinutes) != 0;
-            bool seconds = Mathf.FloorToInt((float)timeSpan.TotalSeconds) != 0;
+            bool days = (int)timeSpan.TotalDays != 0;
+            bool hours = (int)timeSpan.TotalHours != 0;
+            bool minutes = (int)timeSpan.TotalMinutes != 0;
+            bool seconds = (int)timeSpan.TotalSeconds != 0;
 
             switch (format)
             {

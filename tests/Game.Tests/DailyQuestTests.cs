@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -44,7 +45,19 @@ public class DailyQuestTests : SessionTest
 		Engine.Reset();
 		Start();
 		Assert.Equal(new[] { 0, 0, -1 }, DailyQuestRewardChecker.GetDailyQuests().Select(q => q.current));
+		Assert.Equal(DailyQuestState.collected, DailyQuestRewardChecker.GetDailyQuests()[2].state);
 		Assert.Equal(2, OpenQuests().Split("btn_collect").Length - 1);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AfterMidnightTheTimerShowsTheTimePastInHoursOrLess()
+	{
+		Start();
+		// The quests were picked yesterday and the game has run on past midnight.
+		DailyQuestRewardChecker.dailyQuestDate = DateTime.Now.AddDays(-1);
+		OpenQuests();
+		Assert.DoesNotContain("\"0d", Program.Show("timerText"));
 		NoErrors();
 	}
 
