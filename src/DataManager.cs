@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using PlayFab.ClientModels;
@@ -260,7 +261,7 @@ public class DataManager : MonoBehaviour {
 
             var model = obj as JsonObject;
             //Controllo eventuali aggiornamenti -> se l'app che sto usando è più vecchia la salto
-            if (model.ContainsKey("version") && float.Parse(Application.version) < model.KeyToFloat("version", false))
+            if (model.ContainsKey("version") && float.Parse(string.Join(".", Application.version.Split('.').Take(2)), CultureInfo.InvariantCulture) < model.KeyToFloat("version", false))
                 continue;
 
             MainEventCareerData data = new MainEventCareerData ();
@@ -288,9 +289,10 @@ public class DataManager : MonoBehaviour {
             var model = item as JsonObject;
             //Controllo eventuali aggiornamenti -> se l'app che sto usando è più vecchia la salto
             string[] ids = item.ToString().Split('@');
-            // Field 16 is optional. Without it the race is kept for every app version.
+            // Field 16 is optional. Without it the race is kept for every app version. Versions
+            // compare by their first two parts, so an app at 1.2.3 counts as 1.2.
             if(ids.Length>16)
-                if (float.Parse(Application.version) < float.Parse(ids[16]))
+                if (float.Parse(string.Join(".", Application.version.Split('.').Take(2)), CultureInfo.InvariantCulture) < float.Parse(ids[16], CultureInfo.InvariantCulture))
                     continue;
 
             RaceList data = new RaceList();

@@ -20,6 +20,23 @@ public class StartTests : SessionTest
 	}
 
 	[Fact]
+	public void AnAppVersionOfThreePartsKeepsTheEntriesItMeets()
+	{
+		// Race 1 and the first main event ask for version 1.0.
+		Application.version = "1.0.2";
+		try
+		{
+			LoginAsGuest();
+		}
+		finally
+		{
+			Application.version = "1.0";
+		}
+		Assert.True(RaceList.objectList.ContainsKey("1") && MainEventCareerData.objectList.ContainsKey("0"));
+		NoErrors();
+	}
+
+	[Fact]
 	public void ASecondStartLogsInToTheSameAccount()
 	{
 		LoginAsGuest();
