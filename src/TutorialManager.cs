@@ -135,13 +135,13 @@ public class TutorialManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps flagged skipOnLoad push the resume point forward. From there it walks back to the
-    /// nearest checkpoint, or 0 if none. Example: saved 5, step 5 skipOnLoad, checkpoint at 3 gives
-    /// 3.
+    /// Steps flagged skipOnLoad push the resume point forward, no further than the last step. From
+    /// there it walks back to the nearest checkpoint, or 0 if none. Example: saved 5, step 5
+    /// skipOnLoad, checkpoint at 3 gives 3.
     /// </summary>
     private int GetCheckpoint(int currentOrder)
     {
-        if (tutorials[currentOrder].skipOnLoad)
+        if (currentOrder + 1 < tutorials.Count && tutorials[currentOrder].skipOnLoad)
         {
             return GetCheckpoint(currentOrder + 1);
         }
@@ -178,8 +178,8 @@ public class TutorialManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns -1 when no race-load step lies at or before index, or when a race-end step comes
-    /// after the one found and before index.
+    /// Returns the nearest race-load step at or before index; -1 when there is none, or when a
+    /// race-end step comes after it and before index.
     /// </summary>
     public int GetPreviuousRaceLoad(int index)
     {
@@ -189,6 +189,7 @@ public class TutorialManager : MonoBehaviour
             if (tutorials[i] is TutorialRaceLoad)
             {
                 currentIndex = i;
+                break;
             }
         }
         for (int i = index - 1; i >= 0; i--)
@@ -216,12 +217,12 @@ public class TutorialManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Order matters: the panel transition finishes before the load, the scene must be loaded
-    /// before the panel reopens, and afterSceneLoad waits until the scene is also the active one.
+    /// Order matters: the panel has faded in before the load, the scene must be loaded before the
+    /// panel fades out, and afterSceneLoad waits until the scene is also the active one.
     /// </summary>
     public IEnumerator ChangeScene(string sceneName, System.Action beforeSceneLoad, System.Action sceneLoad, System.Action afterSceneLoad)
     {
-        StartCoroutine(SetLoadPanel(false));
+        StartCoroutine(SetLoadPanel(true));
         while (settingLoadPanel)
         {
             yield return null;
@@ -232,7 +233,7 @@ public class TutorialManager : MonoBehaviour
         {
             yield return null;
         }
-        StartCoroutine(SetLoadPanel(true));
+        StartCoroutine(SetLoadPanel(false));
         while (settingLoadPanel)
         {
             yield return null;
@@ -248,8 +249,8 @@ public class TutorialManager : MonoBehaviour
     {
         settingLoadPanel = true;
         float timer = time;
-        // The first image is shown before fading in and hidden only after fading out. With time 0
-        // the loop is skipped, so the panel just appears.
+        // The first image is shown before fading in and hidden only after fading out; the fade ends
+        // fully opaque or clear. With time 0 the loop is skipped, so the panel just appears.
         if (open)
         {
             loadingImages[0].gameObject.SetActive(true);
@@ -260,15 +261,19 @@ public class TutorialManager : MonoBehaviour
             {
                 if (open)
                 {
-                    loadingImages[i].color = new Color(loadingImages[i].color.r, loadingImages[i].color.g, loadingImages[i].color.b, 1 - (time / timer));
+                    loadingImages[i].color = new Color(loadingImages[i].color.r, loadingImages[i].color.g, loadingImages[i].color.b, 1 - (timer / time));
                 }
                 else
                 {
-                    loadingImages[i].color = new Color(loadingImages[i].color.r, loadingImages[i].color.g, loadingImages[i].color.b, time / timer);
+                    loadingImages[i].color = new Color(loadingImages[i].color.r, loadingImages[i].color.g, loadingImages[i].color.b, timer / time);
                 }
             }
             timer -= Time.deltaTime;
             yield return null;
+        }
+        for (int i = 0; i < loadingImages.Length; i++)
+        {
+            loadingImages[i].color = new Color(loadingImages[i].color.r, loadingImages[i].color.g, loadingImages[i].color.b, open ? 1 : 0);
         }
         if (!open)
         {

@@ -6,6 +6,7 @@ public class TutorialRaceEnd : Tutorial
     public bool waitEndRace = true;
     public bool playerMustWin = true;
     public bool forceMainMenu = false;
+    private bool goingToMainMenu;
 
     private void Start()
     {
@@ -19,8 +20,9 @@ public class TutorialRaceEnd : Tutorial
 
     public override void Check()
     {
-        // A lost race sends the tutorial back to the nearest race-load step to replay it.
-        if (RaceHub.RaceState == RaceState.End && playerMustWin && !RaceHub.PlayerWin)
+        // A lost race sends the tutorial back to the nearest race-load step to replay it. With no
+        // race loaded there is no race state to read.
+        if (RaceHub.Hub && RaceHub.RaceState == RaceState.End && playerMustWin && !RaceHub.PlayerWin)
         {
             Debug.Log("[TUTORIAL RACE END] Player didn's win the race, he will have to play it again and win it.");
             TutorialManager.Instance.SetNextTutorial(TutorialManager.Instance.GetPreviuousRaceLoad());
@@ -40,10 +42,15 @@ public class TutorialRaceEnd : Tutorial
 
     private void GoToMainMenu()
     {
-        // Does nothing when the main menu is already active. Otherwise the base check runs once
-        // the menu scene is loaded and active.
+        // In the main menu the step is done at once. Otherwise the menu is loaded once, and the base
+        // check runs once the menu scene is loaded and active.
+        if (goingToMainMenu)
+        {
+            return;
+        }
         if (!SceneManager.GetActiveScene().name.Contains("MainMenu"))
         {
+            goingToMainMenu = true;
             StartCoroutine(TutorialManager.Instance.ChangeScene(
                 "MainMenu",
                 () => {
@@ -54,9 +61,14 @@ public class TutorialRaceEnd : Tutorial
                 },
                 () => {
                     //afterSceneLoad
+                    goingToMainMenu = false;
                     base.Check();
                 }
             ));
+        }
+        else
+        {
+            base.Check();
         }
     }
 }

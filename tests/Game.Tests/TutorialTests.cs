@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class TutorialTests : SessionTest
@@ -93,6 +95,45 @@ public class TutorialTests : SessionTest
 		Assert.False(RaceHub.PlayerWin);
 		IntoTheRace();
 		Assert.Equal(4, Saved);
+	}
+
+	static Image Cover => TutorialManager.Instance.loadingImages[0];
+	static TutorialRaceEnd Finish => (TutorialRaceEnd)TutorialManager.Instance.GetTutorialByOrder(8);
+
+	/// <summary>The race's end loads the menu once, under a cover that fades in before the load and out after it.</summary>
+	[Fact]
+	public void AFinishSetToForceTheMenuLoadsItOnceUnderACoverThatFadesInAndOut()
+	{
+		tutorialStep = 6;
+		LoginAsGuest();
+		Finish.forceMainMenu = true;
+		int menuLoads = 0;
+		SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "MainMenu") menuLoads++; };
+		IntoTheRace();
+		Ride(1);
+		Engine.RunSeconds(0.5f);
+		Assert.True(Cover.gameObject.activeSelf);
+		Assert.InRange(Cover.color.a, 0.1f, 0.9f);
+		Assert.True(Engine.RunUntil(() => Step == "backToMenu", 10));
+		Engine.RunSeconds(2);
+		Assert.Equal(1, menuLoads);
+		Assert.Equal("MainMenu", SceneName);
+		Assert.False(Cover.gameObject.activeSelf);
+		NoErrors();
+	}
+
+	/// <summary>A player who left at the finish step, here a point to come back to, comes back to it in the menu.</summary>
+	[Fact]
+	public void AFinishSetToForceTheMenuIsDoneAtOnceWhenReachedInTheMenu()
+	{
+		Boot();
+		Finish.forceMainMenu = Finish.checkpoint = true;
+		tutorialStep = 8;
+		Run("click btnLoginGuest");
+		Assert.True(Engine.RunUntil(() => Step == "backToMenu", 60));
+		Assert.Equal("MainMenu", SceneName);
+		Assert.Equal(9, Saved);
+		NoErrors();
 	}
 
 	[Fact]
