@@ -33,7 +33,8 @@ public abstract class Race
 
     public string GoalText()
     {
-        return GoalText(type, goal);
+        // A one-on-one race's goal is its lap count, which only the race itself knows.
+        return type == RaceType.OneOnOne ? laps + " " + LocalizedString.GetText("lbl_laps") : GoalText(type, goal);
     }
 
     /// <summary>
@@ -67,8 +68,7 @@ public abstract class Race
                 goalText += goal[0] + " m.";
                 break;
             case RaceType.OneOnOne:
-                // This case appends the quoted text itself, not a lap count, since the whole
-                // expression sits inside one string literal.
+                // Without the race there is no lap count here; Race.GoalText() gives it.
                 goalText += "_race.laps + \" \" + LocalizedString.GetText(\"lbl_laps\")";
                 break;
             case RaceType.TimeAttack:

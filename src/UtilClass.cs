@@ -153,17 +153,17 @@ public static class UtilClass
         /// <returns></returns>
         public static IEnumerator DownloadImg(string url, Action<Sprite> callback)
         {
-            // The callback runs even when the download fails, because the error is never checked
-            // before the texture is read.
+            // The callback runs only when the download succeeds.
             using (WWW www = new WWW(url))
             {
                 yield return www;
-                callback(Sprite.Create(
-                            www.texture,
-                            new Rect(0f, 0f, www.texture.width, www.texture.height),
-                            new Vector2(0f, 0f)
-                        )
-                    );
+                if (string.IsNullOrEmpty(www.error))
+                    callback(Sprite.Create(
+                                www.texture,
+                                new Rect(0f, 0f, www.texture.width, www.texture.height),
+                                new Vector2(0f, 0f)
+                            )
+                        );
             }
         }
 
@@ -262,6 +262,7 @@ public static class UtilClass
                 uiToSet.sprite = sprite;
             if (callback != null)
                 callback(sprite);
+            www.Dispose();
         }
 
         public static void GetTextFromUrl(string url, MonoBehaviour obj, Action<string> callback = null)
@@ -284,7 +285,7 @@ public static class UtilClass
                     Debug.LogError("ERROR downloading text from URL: '" + url + "'.\n" + www.error);
                 }
                 if (callback != null)
-                    callback(www.text);
+                    callback(string.IsNullOrEmpty(www.error) ? www.text : null);
             }
         }
 
@@ -406,12 +407,11 @@ public static class UtilClass
         public static string FloatTimeToString(float time)
         {
             // Example: 75.25 gives 1 minute, 15 seconds and 250 milliseconds, shown as "1:15.250".
-            // The milliseconds are rounded up, so a fraction just under a whole second can show as
-            // 1000.
+            // The milliseconds are cut off like the seconds, so they stay below 1000.
             int minuti = Mathf.FloorToInt(time / 60);
             int secondi = Mathf.FloorToInt(time % 60);
             float decimiSec = time * 1000;
-            int milliseconds = Mathf.CeilToInt(decimiSec % 1000);
+            int milliseconds = Mathf.FloorToInt(decimiSec % 1000);
             return string.Format("{0}:{1:00}.{2:000}", Mathf.Abs(minuti), Mathf.Abs(secondi), Mathf.Abs(milliseconds));
         }
 
