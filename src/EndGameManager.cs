@@ -197,6 +197,7 @@ public class EndGameManager : MonoBehaviour
 
 	private void Init()
 	{
+		actionQueue.Clear();
 		gameStatsOld = new Dictionary<string, int>(PlayerData.StatsPlayfab);
 		SaveGameStats(BikeController.playerGameStats);
 		btnMainMenu.gameObject.SetActive(value: false);

@@ -108,6 +108,31 @@ public class MultiplayerTests : SessionTest
 	}
 
 	[Fact]
+	public void LeavingAfterTheVideoWithTheArenaStickerStillToComeLeavesTheNextResultsTheirOwnPanels()
+	{
+		OpenMultiplayer(trophies: 95);
+		RaceArena(1);
+		Run("click btnNextPanel");
+		Engine.RunSeconds(4);
+		Run("click btnDoubleReward");
+		Engine.RunSeconds(1);
+		Run("click btnMainMenu");
+		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 5));
+		Engine.RunSeconds(1);
+		RaceHub.LoadRace("2", GameType.Single);
+		Assert.True(Engine.RunUntil(() => SceneName == "SceneLoading", 5));
+		Engine.RunSeconds(3);
+		Run("click screen");
+		Assert.True(Engine.RunUntil(() => SceneName == "Core" && !BikeController.player.initialRagdoll, 10));
+		ButtonsController.SetInput(BikeController.inputAcc, 1);
+		Assert.True(Engine.RunUntil(() => SceneName == "EndGame", 120));
+		Engine.RunSeconds(1);
+		Assert.Contains("textWin \"Victory!\"", Program.Show("pnlEndGame"));
+		Assert.False(ArenaUpHandler.Active);
+		NoErrors();
+	}
+
+	[Fact]
 	public void AnArenaIsLostBelowItsTrophiesAndBurnsAway()
 	{
 		OpenMultiplayer("a_02", 85);
