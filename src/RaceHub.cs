@@ -374,10 +374,9 @@ public class RaceHub : MonoBehaviour
 
         // Check if it's a valid prefab.
         prefabTrack = Resources.Load<GameObject>("Tracks/" + TrackName);
-        // The result of the asset bundle lookup is not assigned, so prefabTrack stays null when
-        // Resources has no match.
+        // Without a match in Resources the track is looked up in the tracks asset bundle.
         if (prefabTrack == null)
-            AssetBundleManager.GetAsset<GameObject>("tracks", TrackName);
+            prefabTrack = AssetBundleManager.GetAsset<GameObject>("tracks", TrackName);
 
         if (!prefabTrack)
         {
