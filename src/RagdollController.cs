@@ -136,9 +136,9 @@ public class RagdollController : MonoBehaviour
                     foreach (var item in ragdollBodyParts)
                     {
                         // Offsets are taken from the original parent's world position, read before
-                        // the unparenting takes effect on it; originalParent must not be null
-                        // here.
-                        item.storedLocalPos = item.transform.position - originalParent.transform.position;
+                        // the unparenting takes effect on it; without a parent they are world
+                        // positions.
+                        item.storedLocalPos = item.transform.position - (originalParent ? originalParent.transform.position : Vector3.zero);
                     }
                 }
             } else {
@@ -147,7 +147,7 @@ public class RagdollController : MonoBehaviour
                     // Disable ragdoll
                     EnableRagdollComponents(false);
                     // Setup timer
-                    ragdollGetUpTimer = ragdollGetUpTime;
+                    ragdollGetUpTimer = ragdollGetUpTimeUsed;
                     // Enable animator
                     animator.enabled = true;
                     // Set the ragdoll state as blending to animation
@@ -336,8 +336,10 @@ public class RagdollController : MonoBehaviour
             // While animated the colliders stay enabled but as triggers, so they still report
             // contacts without pushing.
             item.collider.isTrigger = !enable;
-            // Create reference component
-            ReferenceClass refClass = item.transform.gameObject.AddComponent<ReferenceClass>();
+            // Create reference component, once per body part
+            ReferenceClass refClass = item.transform.gameObject.GetComponent<ReferenceClass>();
+            if(!refClass)
+                refClass = item.transform.gameObject.AddComponent<ReferenceClass>();
             refClass.SetReference(this);
         }
     }
