@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using PlayFab.Json;
 
@@ -22,16 +23,16 @@ public class BikeReplay {
 	/// </summary>
 	public static string Serialized(BikeController bike, BikeReplay replay) {
 		string serialized = "{";
-		serialized += "\"nm\":\"" + PlayerData.Instance.Name + "\",";
+		serialized += "\"nm\":" + JsonWrapper.SerializeObject(PlayerData.Instance.Name ?? string.Empty) + ",";
 		serialized += "\"im\":\"" + PlayerData.Instance.ProfileImageUrl + "\",";
 		serialized += Card.SerializeEquip(bike.cardsEquipped) + ",";
 		serialized += Card.SerializeEquipLvl(bike.cardsEquipped) + ",";
 		serialized += "\"re\":[";
 		while(replay.replay.Count > 0) {
 			replay.Next();
-			serialized += "{\"t\":" + replay.Current.time;
+			serialized += "{\"t\":" + replay.Current.time.ToString(CultureInfo.InvariantCulture);
 			// Only x, y and the z angle are stored, since the ghost moves in 2D.
-			serialized += ",\"x\":" + replay.Current.p.x + ",\"y\":" + replay.Current.p.y + ",\"z\":" + replay.Current.r.eulerAngles.z;
+			serialized += ",\"x\":" + replay.Current.p.x.ToString(CultureInfo.InvariantCulture) + ",\"y\":" + replay.Current.p.y.ToString(CultureInfo.InvariantCulture) + ",\"z\":" + replay.Current.r.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
 			// Fields at their default (no event, acceleration 1) are left out to shorten the
 			// output; Parse restores those defaults.
 			if(replay.Current.evt != Event.NONE)

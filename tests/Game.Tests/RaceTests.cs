@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -152,6 +154,34 @@ public class RaceTests : SessionTest
 		Assert.True(Engine.RunUntil(() => SceneName == "MainMenu", 5));
 		Engine.RunSeconds(1);
 		Assert.True(Find<CareerMenuHandler>().isActiveAndEnabled);
+	}
+
+	[Fact]
+	public void AReplaySavedOnADeviceWritingDecimalCommasIsJsonWithItsPositions()
+	{
+		EnterRace("3");
+		Input(BikeController.inputAcc, 1);
+		Assert.True(Engine.RunUntil(() => RaceHub.RaceStart, 10));
+		Engine.RunSeconds(2);
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { Run("call ButtonsController.SaveReplay"); }
+		finally { CultureInfo.CurrentCulture = culture; }
+		var replay = SA.Facebook.Json.Deserialize(PlayerPrefs.GetString("r_" + RaceHub.TrackName + ".txt")) as Dictionary<string, object>;
+		Assert.NotNull(replay);
+		Assert.True(Convert.ToDouble(((Dictionary<string, object>)((List<object>)replay["re"]).Last())["x"]) > 3);
+	}
+
+	[Fact]
+	public void TheRiderGetsUpOverTheTimeHeIsGiven()
+	{
+		EnterRace("3");
+		var rider = BikeController.player.ragdollController;
+		rider.SetRagdollOn();
+		rider.SetRagdollOff(2);
+		Engine.RunSeconds(1);
+		Assert.Equal(RagdollState.BlendToAnim, rider.RagdollStateNow);
+		Assert.True(Engine.RunUntil(() => rider.RagdollStateNow == RagdollState.Animated, 1.5f));
 	}
 
 	[Fact]
