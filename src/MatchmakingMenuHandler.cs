@@ -165,9 +165,9 @@ public class MatchmakingMenuHandler : MonoBehaviour
         MultiplayerManager.opponentImg = oppIcon.sprite;
         oppIcon.color = Color.white;
 
-        // Uses the replay's trophy count when present, otherwise the first list entry's stat; the
-        // fallback needs a non-empty list.
-        oppMoneyText.text = !String.IsNullOrEmpty(MultiplayerManager.ReplayTrophies) ? MultiplayerManager.ReplayTrophies : matchmakingList[0].StatValue.ToString();
+        // Uses the replay's trophy count when present, otherwise the first list entry's stat; with
+        // neither, no count is shown.
+        oppMoneyText.text = !String.IsNullOrEmpty(MultiplayerManager.ReplayTrophies) ? MultiplayerManager.ReplayTrophies : matchmakingList.Length > 0 ? matchmakingList[0].StatValue.ToString() : string.Empty;
         oppMoney.sprite = PlayfabManager.TrophyIcon;
         oppMoney.color = Color.white;
 
@@ -291,6 +291,7 @@ public class MatchmakingMenuHandler : MonoBehaviour
             {
                 avatar = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
             }
+            www.Dispose();
         }
 
         callback(url, avatar); 

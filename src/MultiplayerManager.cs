@@ -48,7 +48,7 @@ public class MultiplayerManager : MonoBehaviour
 	{
 		get
 		{
-			if (SerializedSequence.ContainsKey("sk") && SerializedSequence["sk"].ToInt() < 0 && SerializedSequence["sk"].ToInt() > -1)
+			if (SerializedSequence.ContainsKey("sk") && SerializedSequence["sk"].ToInt() > -1)
 			{
 				return SerializedSequence["id"].ToString() + "-" + SerializedSequence["sk"].ToString();
 			}
