@@ -14,7 +14,7 @@ public class BikeDamperBack : MonoBehaviour
 	void Start ()
 	{
 		rotZ = transform.localRotation.eulerAngles.z;
-		offset = wheel.position - transform.position;
+		offset = Quaternion.Inverse(transform.root.rotation) * (wheel.position - transform.position);
 	}
 
 	void Update ()
@@ -37,7 +37,7 @@ public class BikeDamperFront : MonoBehaviour
 
 	void Start ()
 	{
-		offset = transform.position - wheel.position;
+		offset = Quaternion.Inverse(transform.root.rotation) * (transform.position - wheel.position);
 	}
 
 	void Update ()
