@@ -524,7 +524,7 @@ public class EndGameManager : MonoBehaviour
 	public void SetupEndgameArena()
 	{
 		bool flag = false;
-		if (PlayfabManager.AdInterstitialRacesMulti == 1)
+		if (PlayfabManager.AdInsterstitialStartSingle == 1)
 		{
 			if (PlayfabManager.AppReviewed || UtilityTimes.GetCounter("racesreviewrefused") >= PlayfabManager.ReviewAsks)
 			{
@@ -537,7 +537,7 @@ public class EndGameManager : MonoBehaviour
 		}
 		if (flag)
 		{
-			AdShowAndCount(ref adCounterSingle, PlayfabManager.AdInterstitialRacesMulti);
+			AdShowAndCount(ref adCounterMulti, PlayfabManager.AdInterstitialRacesMulti);
 		}
 		if (RaceHub.PlayerWin || UnityEngine.Random.Range(0, 2) > 0)
 		{
