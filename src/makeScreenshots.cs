@@ -59,6 +59,7 @@ public class makeScreenshots : MonoBehaviour
             screenShot.Apply();
 
             byte[] bytes = screenShot.EncodeToPNG();
+            Destroy(screenShot);
             // Numbers keep counting across calls, so later batches with the same ID do not
             // overwrite earlier files.
             int num = ImageNumber + 1;
