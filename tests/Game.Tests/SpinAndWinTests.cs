@@ -99,6 +99,9 @@ public class SpinAndWinTests : SessionTest
 		Assert.Equal(5, drawn.Count);
 		var added = Card.objectList.Where(kv => kv.Value.Qnt() != before.GetValueOrDefault(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value.Qnt() - before.GetValueOrDefault(kv.Key));
 		Assert.Equal(drawn.GroupBy(c => c.ToString()).ToDictionary(g => g.Key, g => g.Count()), added);
+		for (int i = 0; i < 20 && Find<CrateStageHandler>().backGround.activeSelf; i++)
+			Run("click CrateStage");
+		Assert.False(Find<CrateStageHandler>().backGround.activeSelf);
 	}
 
 	[Fact]
