@@ -600,9 +600,10 @@ public class DataManager : MonoBehaviour {
 				PlayfabManager.monetization.Add (key.Key, int.Parse (jsonResult [key.Key].ToString ()));
 			}
 		}
-        // "interstitial_freq_single" must be present, or the indexer throws after the loop has
-        // finished.
+        // "interstitial_freq_single" and "interstitial_freq_multi" must be present, or the indexer
+        // throws after the loop has finished.
         EndGameManager.adCounterSingle = PlayfabManager.monetization["interstitial_freq_single"];
+        EndGameManager.adCounterMulti = PlayfabManager.monetization["interstitial_freq_multi"];
      
 	}
 
