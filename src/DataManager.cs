@@ -252,6 +252,9 @@ public class DataManager : MonoBehaviour {
     } 
     
 
+    // The app version by its first two parts, so an app at 1.2.3 counts as 1.2 against an entry's minimum version.
+    static float AppVersionNumber { get { return float.Parse(string.Join(".", Application.version.Split('.').Take(2)), CultureInfo.InvariantCulture); } }
+
     //CAREER DATA
     public void parseCareerData(Dictionary<string, string> dict) {
 
@@ -261,7 +264,7 @@ public class DataManager : MonoBehaviour {
 
             var model = obj as JsonObject;
             //Controllo eventuali aggiornamenti -> se l'app che sto usando è più vecchia la salto
-            if (model.ContainsKey("version") && float.Parse(string.Join(".", Application.version.Split('.').Take(2)), CultureInfo.InvariantCulture) < model.KeyToFloat("version", false))
+            if (model.ContainsKey("version") && AppVersionNumber < model.KeyToFloat("version", false))
                 continue;
 
             MainEventCareerData data = new MainEventCareerData ();
@@ -289,10 +292,9 @@ public class DataManager : MonoBehaviour {
             var model = item as JsonObject;
             //Controllo eventuali aggiornamenti -> se l'app che sto usando è più vecchia la salto
             string[] ids = item.ToString().Split('@');
-            // Field 16 is optional. Without it the race is kept for every app version. Versions
-            // compare by their first two parts, so an app at 1.2.3 counts as 1.2.
+            // Field 16 is optional. Without it the race is kept for every app version.
             if(ids.Length>16)
-                if (float.Parse(string.Join(".", Application.version.Split('.').Take(2)), CultureInfo.InvariantCulture) < float.Parse(ids[16], CultureInfo.InvariantCulture))
+                if (AppVersionNumber < float.Parse(ids[16], CultureInfo.InvariantCulture))
                     continue;
 
             RaceList data = new RaceList();
